@@ -56,6 +56,16 @@ namespace Founder.Brabetra.Impo
             b[3] = rf.Bottom;
             return;
         }
+
+        /// <summary>
+        /// The same four values as RecToFloat, as a new array.
+        /// </summary>
+        public static float[] Rect2BBox(this RectangleF rf)
+        {
+            float[] b = new float[4];
+            RecToFloat(rf, b);
+            return b;
+        }
         /// <summary>
         /// 解决锚点为上左的组与子锚点错位
         /// </summary>

@@ -221,7 +221,7 @@ namespace Founder.Brabetra.Impo
 			pc.OriginX = xx;
 			pc.OriginY = yy;
 
-			pc.Center = (pos == ReferencePoint.Center);
+			pc.Center = (pos == ReferencePoint.CENTER);
 			ConvertLocal.PageBBox(State().PageBBox(this), pc.Box);
 
 			if (IsZoomToFit)
@@ -247,7 +247,7 @@ namespace Founder.Brabetra.Impo
 						pc.Y = olddsp[3] - yy - pc.Box[3];
 					}
 					break;
-				case ReferencePoint.BOTTOM:
+				case ReferencePoint.BOTTOM_CENTER:
 					{
 						// Horizontal centring ignores xx; for example a page width of 200 and a
 						// box width of 150 gives X = 25.
@@ -261,13 +261,13 @@ namespace Founder.Brabetra.Impo
 						pc.Y = olddsp[3] - yy - pc.Box[3];
 					}
 					break;
-				case ReferencePoint.LEFT:
+				case ReferencePoint.CENTER_LEFT:
 					{
 						pc.X = xx;
 						pc.Y = olddsp[3] / 2 - pc.Box[3] / 2;
 					}
 					break;
-				case ReferencePoint.Center:
+				case ReferencePoint.CENTER:
 					{
 						// For the centre anchor the offsets are passed through unchanged and
 						// pc.Center marks the values as centre-relative.
@@ -276,7 +276,7 @@ namespace Founder.Brabetra.Impo
 						pc.Center = true;
 					}
 					break;
-				case ReferencePoint.RIGHT:
+				case ReferencePoint.CENTER_RIGHT:
 					{
 						pc.X = olddsp[2] - xx - pc.Box[2];
 						pc.Y = olddsp[3] / 2 - pc.Box[3] / 2;
@@ -288,7 +288,7 @@ namespace Founder.Brabetra.Impo
 						pc.Y = yy;
 					}
 					break;
-				case ReferencePoint.TOP:
+				case ReferencePoint.TOP_CENTER:
 					{
 						pc.X = olddsp[2] / 2 - pc.Box[2] / 2;
 						pc.Y = yy;

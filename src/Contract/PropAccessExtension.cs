@@ -90,7 +90,7 @@ namespace Founder.Brabetra.Impo.Contract
 			return 0;
 		}
 
- 		public static void SetColor(this IPropBag obj, PropName name , float[] data)
+ 		public static void SetColor(this IPropBag obj, PropName name , params float[] data)
 		{
 			string str="";
  		    for (int i=0;i<data.Length;i++)
@@ -107,8 +107,8 @@ namespace Founder.Brabetra.Impo.Contract
 		public static bool GetLockState(this IPropBag obj, PropName name)
 		{
 			LockState val = (LockState) System.Enum.Parse(typeof(LockState), obj[name]);
-			// Any state other than Unlocked counts as locked.
-			if ( val != LockState.Unlocked)
+			// Any state other than NOT_LOCKED counts as locked.
+			if ( val != LockState.NOT_LOCKED)
 					return true;
 			return false;
 		}
