@@ -161,16 +161,16 @@ namespace Founder.Brabetra.Impo
 			foreach( var item in FGutterH)
 			{
 				IPropBag v = item.Bag;
-				float x = ( float ) v.GetFloat(PropName.Y);
+				float x = ( float ) v.GetFloat(PropName.OffsetY);
 				x+= item.GutterIndex * Size.Height;
-				v.SetFloat(PropName.Y,x);
+				v.SetFloat(PropName.OffsetY,x);
 			}
 			foreach( var item in FGutterV )
 			{
 				IPropBag v = item.Bag ;
-				float x = ( float ) v.GetFloat(PropName.X);
+				float x = ( float ) v.GetFloat(PropName.OffsetX);
 				x += item.GutterIndex * Size.Width  ;
-				v.SetFloat( PropName.X ,x);
+				v.SetFloat( PropName.OffsetX ,x);
 			}
 		}
 		
