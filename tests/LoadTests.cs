@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using Founder.Brabetra.Impo;
@@ -17,13 +18,43 @@ namespace ImpoTPL.Tests
             Assert.True(tpl.IsContainBack());
             TSheet sheet = (TSheet)tpl.SheetAt(0);
             Assert.Equal(4, sheet.PageCount);
-            Assert.Equal(new[] { 100f, 100f }, new[] { sheet.GetPage(3).PageSize.Width, sheet.GetPage(3).PageSize.Height });
+            Assert.Equal(new SizeF(100, 100), sheet.GetPage(3).PageSize);
 
             Walker walker = Tpl.Walk(tpl);
             Assert.Single(walker.Of<IImpose>());
             Assert.Equal(4, walker.Of<TImpoPage>().Count());
             Assert.Equal(6, walker.Of<TGutter>().Count());
-            Assert.Equal(new[] { PlaceObjType.CROSS, PlaceObjType.COMMENT_MARK }, walker.Of<TMark>().Take(2).Select(m => m.TypeID).ToArray());
+            Assert.Equal(17, walker.Of<TMark>().Count());
+        }
+
+        [Fact]
+        public void WorkAndTurnFirstSheetHasNoSeparateBack()
+        {
+            TTemplate tpl = Tpl.Load(Tpl.Set("Sheet", "SheetStyle", "WorkAndTurn"));
+            Assert.False(tpl.IsContainBack());
+            Assert.Null(new TTemplate().IsContainBack());
+        }
+
+        [Fact]
+        public void MissingFileMalformedXmlOrNoSheetsGiveFalse()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "impo-bad.xml");
+            Assert.False(new TImpoLib().CreateTpl().Load(file + ".missing"));
+            File.WriteAllText(file, "<Template><Sheets>");
+            Assert.False(new TImpoLib().CreateTpl().Load(file));
+            File.WriteAllText(file, "<Template/>");
+            Assert.False(new TImpoLib().CreateTpl().Load(file));
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void EnumMarkListsTheMarkKindsThenMinusOne()
+        {
+            var lib = new TImpoLib();
+            Assert.Equal((int)PlaceObjType.CROSSMARK, lib.EnumMark(0));
+            Assert.Equal((int)PlaceObjType.COMMENT_MARK, lib.EnumMark(11));
+            Assert.Equal((int)PlaceObjType.UVBOX_MARK, lib.EnumMark(14));
+            Assert.Equal(-1, lib.EnumMark(15));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -21,6 +22,19 @@ namespace ImpoTPL.Tests
         public float[] Args = new float[0];
         public string Text;
         public string Color;
+
+        /// <summary>The points as "x,y x,y", to two decimals.</summary>
+        public string Pts { get { return string.Join(" ", Points.Select(Fmt)); } }
+
+        public static string Fmt(PointF p)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "{0:0.##},{1:0.##}", Math.Round(p.X, 2) + 0, Math.Round(p.Y, 2) + 0);
+        }
+
+        public static string Fmt(RectangleF r)
+        {
+            return Fmt(r.Location) + " " + Fmt(new PointF(r.Width, r.Height));
+        }
     }
 
     /// <summary>
@@ -114,6 +128,8 @@ namespace ImpoTPL.Tests
     {
         public readonly List<object> Visited = new List<object>();
         public readonly Recorder Agent = new Recorder();
+        /// <summary>Each page and mark with its Rect() at the time it was visited.</summary>
+        public readonly List<KeyValuePair<IPlaceObj, RectangleF>> Rects = new List<KeyValuePair<IPlaceObj, RectangleF>>();
         readonly Dictionary<object, List<Call>> drawn = new Dictionary<object, List<Call>>();
 
         /// <summary>The calls made while the object was drawn, the last time it was.</summary>
@@ -143,12 +159,14 @@ namespace ImpoTPL.Tests
 
         public void VisitPage(IPage page)
         {
+            Rects.Add(new KeyValuePair<IPlaceObj, RectangleF>(page, page.Rect()));
             Draw(page, page.Draw);
             page.VisitCrop(this);
         }
 
         public void VisitMark(IPlaceObj mark)
         {
+            Rects.Add(new KeyValuePair<IPlaceObj, RectangleF>(mark, mark.Rect()));
             Draw(mark, mark.Draw);
         }
 

@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using Founder.Brabetra.Impo;
+using Founder.Brabetra.Impo.Contract;
+using Xunit;
+
+namespace ImpoTPL.Tests
+{
+    public class WalkTests
+    {
+        static readonly string[] Pass = {
+            "TRegMark", "TCommentMark", "TImpose", "TFoldCross", "TFoldSingleMark", "TFoldThreeMark", "TGuideLine",
+            "TCommentMark", "TSigMark", "TBarCodeMark", "TBarMark", "TBarMark", "TRegMark", "TCustomMark",
+            "TCenterMark", "TCentralMark" };
+
+        /// <summary>What the visitor met, leaving out the sheet and the impose's pages, crops and gutters.</summary>
+        static string[] Met(Walker walker)
+        {
+            return walker.Visited.Where(o => !(o is TSheet || o is TPage || o is TCropMark || o is TGutter))
+                .Select(o => o.GetType().Name).ToArray();
+        }
+
+        [Fact]
+        public void VisitsMarksAndImposesInDocumentOrderPlateMarksLast()
+        {
+            Assert.Equal(Pass, Met(Tpl.Walk(Tpl.Load())));
+        }
+
+        [Fact]
+        public void WorkAndTurnIsWalkedTwiceWithoutGuideLinesAndPlateCentreMarksTheSecondTime()
+        {
+            Walker walker = Tpl.Walk(Tpl.Load(Tpl.Set("Sheet", "SheetStyle", "WorkAndTurn")));
+            var second = Pass.Where(n => n != "TGuideLine" && n != "TCenterMark" && n != "TCentralMark");
+            Assert.Equal(Pass.Concat(second).ToArray(), Met(walker));
+        }
+
+        static string[] PageNumbers(Walker walker)
+        {
+            return walker.Of<TImpoPage>().Select(p => walker.Calls(p).Single(c => c.Name == "DrawTxt"))
+                .Select(c => c.Text + "@" + Call.Fmt(c.Points[0])).ToArray();
+        }
+
+        [Fact]
+        public void DrawsSheetOutlineGuttersAndPagesWithTheirNumbersFrontAndBack()
+        {
+            TTemplate tpl = Tpl.Load();
+            Walker front = Tpl.Walk(tpl);
+            Assert.Equal("20,20 420,320", front.Calls(tpl.SheetAt(0)).Single(c => c.Name == "DrawRc").Pts);
+            IGutter middleRow = front.Of<IGutter>().ElementAt(1);
+            Assert.Equal(new[] { "70,180 300,180", "70,185 300,185", "70,190 300,190" },
+                front.Calls(middleRow).Select(c => c.Pts).ToArray());
+            IGutter middleColumn = front.Of<IGutter>().ElementAt(4);
+            Assert.Equal(new[] { "180,70 180,300", "185,70 185,300", "190,70 190,300" },
+                front.Calls(middleColumn).Select(c => c.Pts).ToArray());
+            Call outline = front.Calls(front.Of<TImpoPage>().First()).First();
+            Assert.Equal("80,80 80,180", outline.Pts);
+            Assert.Equal(new[] { "1@80,120", "3@190,120", "5@80,230", "7@190,230" }, PageNumbers(front));
+
+            // The back of roll work is mirrored across the plate's width, 440.
+            Walker back = Tpl.Walk(tpl, true);
+            Assert.Equal(new[] { "2@260,120", "4@150,120", "6@260,230", "8@150,230" }, PageNumbers(back));
+        }
+
+        static string FirstPageRect(Walker walker, int visit)
+        {
+            IPlaceObj page = walker.Of<TImpoPage>().First();
+            return Call.Fmt(walker.Rects.Where(r => r.Key == page).ElementAt(visit).Value);
+        }
+
+        [Fact]
+        public void BackSidesAreMirroredOrFlippedByTheirWorkStyle()
+        {
+            // Page 0 with bleeds left 3, bottom 4, right 5, top 6, at 80,80 on a 440 x 340 plate.
+            Assert.Equal("77,76 108,110", FirstPageRect(Tpl.Walk(Tpl.Load()), 0));
+            // Left to right: the right bleed now lies on the left.
+            Assert.Equal("255,76 108,110", FirstPageRect(Tpl.Walk(Tpl.Load(), true), 0));
+            Assert.Equal("77,154 108,110",
+                FirstPageRect(Tpl.Walk(Tpl.Load(Tpl.Set("Sheet", "SheetStyle", "RollWorkTumble")), true), 0));
+            // Work and turn and work and tumble mirror the second pass within the 400 x 300 sheet.
+            Walker turn = Tpl.Walk(Tpl.Load(Tpl.Set("Sheet", "SheetStyle", "WorkAndTurn")));
+            Assert.Equal("77,76 108,110", FirstPageRect(turn, 0));
+            Assert.Equal("255,76 108,110", FirstPageRect(turn, 1));
+            Walker tumble = Tpl.Walk(Tpl.Load(Tpl.Set("Sheet", "SheetStyle", "WorkAndTumble")));
+            Assert.Equal("77,154 108,110", FirstPageRect(tumble, 1));
+
+            TSheet sheet = (TSheet)Tpl.Load().SheetAt(0);
+            Assert.Equal(new RectangleF(290, 10, 50, 20), sheet.TurnBack(new RectangleF(100, 10, 50, 20)));
+            Assert.Equal(new PointF(340, 7), sheet.TurnBack(new PointF(100, 7)));
+        }
+    }
+}
