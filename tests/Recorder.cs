@@ -43,7 +43,6 @@ namespace ImpoTPL.Tests
     public class Recorder : IGenerateAgent
     {
         public readonly List<Call> Calls = new List<Call>();
-        public Func<string, RectangleF, Call> OnImage;
         Matrix current = new Matrix();
         readonly Stack<Matrix> saved = new Stack<Matrix>();
         string pen = "gray 1", brush = "gray 1";
