@@ -101,7 +101,7 @@ namespace Founder.Brabetra.Impo
 			Bag.SetFloat(PropName.WIDTH, fDef);
 			Bag.SetFloat(PropName.HEIGHT, fDef);
 
-			Bag.SetVisableSide(PropName.VISABLESIDE, VisableSide.FRONT);
+			Bag.SetVisableSide(PropName.VisableSide, VisableSide.FRONT);
 			Bag.SetBool(PropName.BWKIND, true);
 			Bag.SetBool(PropName.VERT, false);
 			//

@@ -83,6 +83,9 @@ namespace ImpoTPL.Tests
             Assert.Equal("30,170 40,180", SignatureBlock(tpl, 1).Pts);
             tpl = Tpl.Load(Tpl.Set("SIGNATURE_MARK", "DIRECTION", "UP"));
             Assert.Equal("30,160 40,170", SignatureBlock(tpl, 1).Pts);
+            // With no VisableSide of its own, a signature mark prints on the front only.
+            Walker back = Tpl.Walk(tpl, true);
+            Assert.Empty(back.Calls(back.Of<TSigMark>().Single()));
         }
 
         [Fact]
