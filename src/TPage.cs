@@ -377,11 +377,11 @@ namespace Founder.Brabetra.Impo
         {
             get
             {
-                if (!FrontPageBag.IsContain(PropName.PagePart))
+                if (!FrontPageBag.IsContain(PropName.PART))
                 {//数据库新建的内容压铁的处理
                     return "A1";
                 }
-                return FrontPageBag.GetStr(PropName.PagePart);
+                return FrontPageBag.GetStr(PropName.PART);
             }
         }
         public bool IsZoomToFit { get; set; }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Xml.Linq;
 using Founder.Brabetra.Impo;
 using Founder.Brabetra.Impo.Contract;
 using Xunit;
@@ -60,6 +61,27 @@ namespace ImpoTPL.Tests
             // The back of roll work is mirrored across the plate's width, 440.
             Walker back = Tpl.Walk(tpl, true);
             Assert.Equal(new[] { "2@260,120", "4@150,120", "6@260,230", "8@150,230" }, PageNumbers(back));
+        }
+
+        class PartState : CDefRunState
+        {
+            public readonly List<string> Asked = new List<string>();
+
+            public override int PageNo(int TemplateNo, string partName)
+            {
+                Asked.Add(TemplateNo + " " + partName);
+                return TemplateNo;
+            }
+        }
+
+        [Fact]
+        public void PagesAskTheHostsRunStateForTheirNumberInTheirPart()
+        {
+            TTemplate tpl = Tpl.Load(doc => doc.Descendants("FrontPageContent").First().Add(new XElement("Part", new XAttribute("Name", "B2"))));
+            var state = new PartState { JobLayOutPath = tpl.State.JobLayOutPath };
+            tpl.SetState(state);
+            Tpl.Walk(tpl);
+            Assert.Equal(new[] { "0 B2", "2 A1", "4 A1", "6 A1" }, state.Asked.Distinct().ToArray());
         }
 
         static string FirstPageRect(Walker walker, int visit)

@@ -19,7 +19,7 @@ namespace Founder.Brabetra.Impo.Contract
         // TGutter
         MarginT, MarginB, MarginL, MarginR, OffsetX, OffsetY, OffAnchor, PageRefPoint, WhiteSubstrateAnd,
         // TPage, TImpoPage
-        PageTemplateNo, PagePart, PART, Side, RotateS, IsZoomToFit, PageW, PageH, BleedExtL, BleedExtR,
+        PageTemplateNo, PART, Side, RotateS, IsZoomToFit, PageW, PageH, BleedExtL, BleedExtR,
         BleedExtT, BleedExtB,
         // TFreePage
         TPLPageOrder, TPLRotation, TPLAnchorPoint, TPLFaceOption, IsPrintTPL, XPosition, YPosition,
