@@ -103,7 +103,7 @@ namespace Founder.Brabetra.Impo
         public override void SetDefaults()
         {
             base.SetDefaults();
-            string strDefSheetName = FSheet.Bag.GetStr(PropName.Name);
+            string strDefSheetName = FSheet.SheetName;
             Bag.SetStr(PropName.Name, strDefSheetName);
             string strTxt = Resource.IDS_COMMENT_DEF;
             Bag.SetStr(PropName.CommentTxt, strTxt);
@@ -211,7 +211,7 @@ namespace Founder.Brabetra.Impo
             strTxt = strTxt.Replace("($SHEET_ID)", str);
             
             
-            string layerName = FSheet.Bag.GetStr(PropName.Name);
+            string layerName = FSheet.SheetName;
             var sheetName = layerName;
             strTxt = strTxt.Replace("($SHEET_NAME)", sheetName);
 

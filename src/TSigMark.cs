@@ -276,7 +276,7 @@ namespace Founder.Brabetra.Impo
 			//($SURFACENAME)
 			strTmp = strTmp.Replace("($SURFACENAME)", SurfaceName);
 			//($SHEET_NAME)
-			strVar = FSheet.Bag.GetStr(PropName.NAME);
+			strVar = FSheet.SheetName;
 			strTmp = strTmp.Replace("($SHEET_NAME)", strVar);
 
 

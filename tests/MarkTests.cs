@@ -58,11 +58,14 @@ namespace ImpoTPL.Tests
         [Fact]
         public void CommentMarksExpandTheirPlaceholders()
         {
-            TTemplate tpl = Tpl.Load();
+            // The sheet names itself with SheetName alone; comment and signature marks both show it.
+            TTemplate tpl = Tpl.Load(Tpl.Set("SIGNATURE_MARK", "TXTTEMPLET", "($SHEET_NAME)"));
             tpl.SheetAt(0).SetSheetID(2);
             tpl.SetSignatureID(4);
             Assert.Equal("3/5/面/Sheet A/J", Comment(tpl, false));
             Assert.Equal("3/5/背/Sheet A/J", Comment(tpl, true));
+            Walker walker = Tpl.Walk(tpl);
+            Assert.Equal("Sheet A", walker.Calls(walker.Of<TSigMark>().Single()).Single(c => c.Name == "DrawVertTxt").Text);
         }
 
         static Call SignatureBlock(TTemplate tpl, int signature)
