@@ -99,7 +99,7 @@ namespace ImpoTPL.Tests
             Walker walker = Tpl.Walk(tpl);
             Call image = walker.Agent.Named("DrawImage").Single();
             // BarCodeValue 0042 plus signature 3, at 360 dpi for a 72 x 36 point mark.
-            Assert.Equal(Path.Combine(Path.GetTempPath(), "0045.bmp"), image.Text);
+            Assert.Equal(Path.Combine(tpl.State.JobLayOutPath, "0045.bmp"), image.Text);
             Assert.Equal(2, image.Args.Length);
             Assert.InRange(image.Args[0], 340, 380);
             Assert.InRange(image.Args[1], 170, 190);

@@ -197,8 +197,9 @@ namespace ImpoTPL.Tests
             File.Delete(file);
             if (!loaded)
                 throw new InvalidDataException("sheet.xml");
-            // Barcode images are written here, as the example host sets it.
-            tpl.State.JobLayOutPath = Path.GetTempPath();
+            // Barcode images are written here, as the example host sets it: a folder for each load,
+            // since the test classes run in parallel.
+            tpl.State.JobLayOutPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
             return (TTemplate)tpl;
         }
 
