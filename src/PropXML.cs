@@ -93,7 +93,10 @@ namespace Founder.Brabetra.Impo
                 Attri = child.Attribute("id");
                 if (Attri != null && Attri.Value == idref)
                 {
-                    return child.Attribute("Value").Value;
+                    if (child.Attribute("Value") != null)
+                        return child.Attribute("Value").Value;
+                    if (child.Attribute("CalcValue") != null)
+                        return child.Attribute("CalcValue").Value;
                 }
             }
             return str;
