@@ -48,13 +48,11 @@ namespace Founder.Brabetra.Impo
 				array2[1] = bleedSize.Y;
 				array2[2] = bleedSize.Width;
 				array2[3] = bleedSize.Height;
-				// Index order here is left, bottom, top, right, while the bleed array is left,
-				// bottom, right, top, so slots 2 and 3 compare right bleed with top art and top
-				// bleed with right art.
+				// Same order as the bleed array: left, bottom, right, top.
 				array3[0] = this.Bag.GetFloat(PropName.ART_LEFT);
 				array3[1] = this.Bag.GetFloat(PropName.ART_BOT);
-				array3[2] = this.Bag.GetFloat(PropName.ART_TOP);
-				array3[3] = this.Bag.GetFloat(PropName.ART_RIGHT);
+				array3[2] = this.Bag.GetFloat(PropName.ART_RIGHT);
+				array3[3] = this.Bag.GetFloat(PropName.ART_TOP);
 				ConvertLocal.LocalBox(this.LocalBox(), array);
 				// A flagged edge, or a bleed wider than the art margin, is clamped to the art
 				// margin.
