@@ -130,9 +130,9 @@ namespace Founder.Brabetra.Impo
                     return new TCentralMark(this, Type);
                 //折标
                 case PlaceObjType.FoldSingle:
-                    return new TFoldThreeMark(this, Type);
-                case PlaceObjType.Fold:
                     return new TFoldSingleMark(this, Type);
+                case PlaceObjType.Fold:
+                    return new TFoldThreeMark(this, Type);
                 case PlaceObjType.FoldCross:
                     return new TFoldCross(this, Type);
                 default:
