@@ -189,9 +189,8 @@ namespace Founder.Brabetra.Impo
 
 			ConvertLocal.LocalBox(LocalBox(), olddsp);
 
-			// The anchor follows only the side flag, while rotation and offsets below also switch
-			// to the back bag on a virtual-back sheet.
-			bool chk = State().isBack;
+			// Anchor, rotation and offsets all come from the back bag on a back or virtual-back side.
+			bool chk = State().isBack || Sheet().Object().isVirtualBack;
 			ReferencePoint pos;
 			if (chk)
 			{
