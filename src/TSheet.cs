@@ -121,8 +121,9 @@ namespace Founder.Brabetra.Impo
                     }
                     else //mark
                     {
+                        // Only an element that became a mark takes a place.
                         LoadMark(eChild, FMarks);
-                        inx = inx + 1;
+                        inx = FMarks.Count;
                     }
                 }
             }
