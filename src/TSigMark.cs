@@ -319,11 +319,11 @@ namespace Founder.Brabetra.Impo
 			bool bBW;
 			if (Bag.GetStyle(PropName.STYLE) == Style.Negative)
 			{
-			    bBW = false;
+			    bBW = true;
 			}
 			else
 			{
-			    bBW = true;
+			    bBW = false;
 			}
 
 			float Big_Side;
