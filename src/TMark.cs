@@ -18,11 +18,12 @@ namespace Founder.Brabetra.Impo
         protected TImpose FImpose;
         protected bool FIsInSheet;
         /// <summary>
-        /// Only sets the parent. Init and SetDefaults are not run, so FSheet, FTypeID and the
-        /// default properties stay unset.
+        /// Only sets the parent, in whose site the mark lies. Init and SetDefaults are not run, so
+        /// FSheet, FTypeID and the default properties stay unset.
         /// </summary>
         public TMark(ILocalSite parent)
         {
+            FIsInSheet = true;
             _parent = parent;
         }
         public TMark(ILocalSite Sheet, PlaceObjType TypeID)
