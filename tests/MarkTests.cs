@@ -1,6 +1,7 @@
 using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Founder.Brabetra.Impo;
 using Founder.Brabetra.Impo.Contract;
 using Xunit;
@@ -73,8 +74,14 @@ namespace ImpoTPL.Tests
             tpl.SetSignatureID(signature);
             Walker walker = Tpl.Walk(tpl);
             var calls = walker.Calls(walker.Of<TSigMark>().Single());
-            Assert.Equal((signature * 2 + 3).ToString(), calls.Single(c => c.Name == "DrawTxt").Text);
-            return calls.Single(c => c.Name == "FillRc");
+            Call number = calls.Single(c => c.Name == "DrawTxt");
+            Assert.Equal((signature * 2 + 3).ToString(), number.Text);
+            // The default negative style: a solid black block with the number in paper white, no outline.
+            Assert.Equal("cmyk 0 0 0 0", number.Color);
+            Assert.DoesNotContain(calls, c => c.Name == "DrawRc");
+            Call block = calls.Single(c => c.Name == "FillRc");
+            Assert.Equal("cmyk 0 0 0 1", block.Color);
+            return block;
         }
 
         [Fact]
@@ -142,6 +149,12 @@ namespace ImpoTPL.Tests
             }
             Assert.Equal("215,327.5 225,337.5", walker.Calls(walker.Of<TCenterMark>().Single()).Single(c => c.Name == "DrawCircle").Pts);
             Assert.Equal("31,60 33,80", walker.Agent.Named("FillTrapezoidal").Single().Pts);
+
+            // In a gutter, FoldSingle makes a single fold mark and Fold a three-fold one.
+            Walker gutter = Tpl.Walk(Tpl.Load(doc => doc.Descendants("RowGutter").First().Add(XElement.Parse(
+                "<ChildElements><FoldSingle BWKIND='false'/><Fold STANDWIDTH='10' STANDPOS='10' STANDON='false' BWKIND='true'/></ChildElements>"))));
+            Assert.IsType<TFoldSingleMark>(gutter.Of<TMark>().Single(m => m.TypeID == PlaceObjType.FoldSingle));
+            Assert.IsType<TFoldThreeMark>(gutter.Of<TMark>().Single(m => m.TypeID == PlaceObjType.Fold));
         }
 
         [Fact]

@@ -64,10 +64,11 @@ namespace ImpoTPL.Tests
         public void ValuesAreLookedUpByIdref()
         {
             XElement root = XElement.Parse(
-                "<Root><Values><V id='w' Value='12'/></Values><Deep><X><V id='d' Value='3'/></X></Deep>" +
+                "<Root><Values><V id='w' Value='12'/><V id='c' CalcValue='5'/></Values><Deep><X><V id='d' Value='3'/></X></Deep>" +
                 "<Mark><Width><FixedValue idref='w'/></Width><Height><ScaledValue CalcValue='7'/></Height></Mark></Root>");
             Assert.Equal("12", PropXML.SearchAttribute(root, "w"));
             Assert.Equal("3", PropXML.SearchAttribute(root, "d"));
+            Assert.Equal("5", PropXML.SearchAttribute(root, "c"));
             Assert.Null(PropXML.SearchAttribute(root, "none"));
 
             var prop = new Dictionary<string, string>();

@@ -26,6 +26,8 @@ namespace ImpoTPL.Tests
         public void VisitsMarksAndImposesInDocumentOrderPlateMarksLast()
         {
             Assert.Equal(Pass, Met(Tpl.Walk(Tpl.Load())));
+            // An element that names no mark takes no place in that order.
+            Assert.Equal(Pass, Met(Tpl.Walk(Tpl.Load(doc => doc.Descendants("Impose").First().AddBeforeSelf(new XElement("NoSuchMark"))))));
         }
 
         [Fact]
@@ -61,6 +63,16 @@ namespace ImpoTPL.Tests
             // The back of roll work is mirrored across the plate's width, 440.
             Walker back = Tpl.Walk(tpl, true);
             Assert.Equal(new[] { "2@260,120", "4@150,120", "6@260,230", "8@150,230" }, PageNumbers(back));
+
+            // The turned pass of work and turn places page content by the back's anchor, as it does by the back's offsets.
+            Walker turn = Tpl.Walk(Tpl.Load(doc =>
+            {
+                doc.Descendants("Sheet").First().SetAttributeValue("SheetStyle", "WorkAndTurn");
+                XElement content = doc.Descendants("BackPageContent").First();
+                content.SetAttributeValue("PageRefPoint", "TOP_RIGHT");
+                content.SetAttributeValue("OffsetX", 5);
+            }));
+            Assert.Equal("2@265,120", PageNumbers(turn)[0]);
         }
 
         class PartState : CDefRunState
@@ -84,6 +96,12 @@ namespace ImpoTPL.Tests
             Assert.Equal(new[] { "0 B2", "2 A1", "4 A1", "6 A1" }, state.Asked.Distinct().ToArray());
         }
 
+        const string FreePage =
+            "<TKPlaceFreePage XPosition='220' YPosition='8' TrimBox_width='40' TrimBox_height='30' TPLRotation='R0' ART_TOP='2' ART_BOT='1'" +
+            " PlateElementAnchorPoint='BOTTOM_LEFT'><Width/><Height/><XOffset/><YOffset/><BottomBleed/><TopBleed/><LeftBleed/><RightBleed/>" +
+            "<FrontPageContent PageTemplateNo='9' TPLAnchorPoint='BOTTOM_LEFT'/>" +
+            "<BackPageContent PageTemplateNo='10' TPLAnchorPoint='BOTTOM_LEFT' XPosition='0' YPosition='0'/></TKPlaceFreePage>";
+
         static string FirstPageRect(Walker walker, int visit)
         {
             IPlaceObj page = walker.Of<TImpoPage>().First();
@@ -105,6 +123,10 @@ namespace ImpoTPL.Tests
             Assert.Equal("255,76 108,110", FirstPageRect(turn, 1));
             Walker tumble = Tpl.Walk(Tpl.Load(Tpl.Set("Sheet", "SheetStyle", "WorkAndTumble")));
             Assert.Equal("77,154 108,110", FirstPageRect(tumble, 1));
+
+            // A free page 40 x 30 at 220,8 keeps its art margins: left and right 8.5 by default, bottom 1, top 2.
+            Walker free = Tpl.Walk(Tpl.Load(doc => doc.Descendants("Paper").First().Element("ChildElements").Add(XElement.Parse(FreePage))));
+            Assert.Equal("231.5,27 57.01,33", Call.Fmt(free.Rects.Single(r => r.Key is TFreePage).Value));
 
             TSheet sheet = (TSheet)Tpl.Load().SheetAt(0);
             Assert.Equal(new RectangleF(290, 10, 50, 20), sheet.TurnBack(new RectangleF(100, 10, 50, 20)));
