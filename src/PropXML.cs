@@ -160,7 +160,8 @@ namespace Founder.Brabetra.Impo
                         // neither gives a name, PART defaults to A1.
                         XNode tmp = SearchGutter(node.Parent.Parent, child.Attribute("idref").Value.ToString());
                         XElement tmpE = (XElement)tmp;
-                        att = tmpE.Attribute("Name");
+                        if (tmpE != null)
+                            att = tmpE.Attribute("Name");
                     }
                     if (att == null)
                         prop[PropName.PART.ToString()] = "A1";
