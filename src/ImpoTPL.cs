@@ -287,10 +287,10 @@ namespace Founder.Brabetra.Impo
                 TPlaceObj obj = TObjCreator(type);
                 if (obj != null)
                 {
-                    // The object is added before Load. If its Load throws, it stays in the list
-                    // and the catch hides the error.
-                    v.Add(obj);
+                    // The object is added after Load, so one whose Load throws is skipped like an
+                    // unknown element.
                     obj.Load(node);
+                    v.Add(obj);
                 }
             }
             catch

@@ -79,10 +79,9 @@ namespace Founder.Brabetra.Impo
                 TPlaceObj pm = TObjCreator(t);
                 if (pm != null)
                 {
-                    // The mark is added before Load runs, so it stays in the list even if its Load
-                    // throws.
-                    FMarks.Add(pm);
+                    // The mark is added after Load runs, so one whose Load throws is dropped.
                     pm.Load(node);
+                    FMarks.Add(pm);
                 }
             }
             catch
@@ -380,6 +379,7 @@ namespace Founder.Brabetra.Impo
                 // from corners back into an origin and a size.
                 ConvertLocal.LocalBox(LocalBox(), bBox);
                 ILocalSpace.TransRect(mt, bBox);
+                mt.Dispose();
                 return new RectangleF(bBox[0],bBox[1], bBox[2]- bBox[0],bBox[3]- bBox[1]);
             }
         }
@@ -411,6 +411,7 @@ namespace Founder.Brabetra.Impo
             // BeginObj and EndObj.
             g.FillRc(new PointF(0, 0), rc[2] - rc[0], rc[3] - rc[1]);
             g.RestoreTransForm();
+            mt.Dispose();
             g.EndObj();
 
         }
@@ -451,6 +452,7 @@ namespace Founder.Brabetra.Impo
                 g.DrawLine(new PointF(rc[2], 0), new PointF(rc[2], rc[3]));
             }
             g.RestoreTransForm();
+            mt.Dispose();
             g.EndObj();
         }
 

@@ -90,16 +90,16 @@ namespace Founder.Brabetra.Impo
 		void LoadMarks( XNode node, List<TPlaceObj> v)
 		{
 			var name = ( ( XElement ) node).Name.ToString();
-			// The empty catch drops any element that fails to parse or load; a mark already added
-			// to FMarks stays in the list even if its Load throws.
+			// The empty catch drops any element that fails to parse or load; a mark is added to
+			// FMarks only after its Load has run.
 			try
 			{
 				PlaceObjType ElementType = ( PlaceObjType ) System.Enum.Parse(typeof(PlaceObjType), name) ; 
 				TPlaceObj t = TObjCreator( ElementType ) ;
 				if( t != null )
 				{
-					FMarks.Add( t ) ;
 					t.Load( node ) ;
+					FMarks.Add( t ) ;
 				}
 			}
 			catch
@@ -264,6 +264,7 @@ namespace Founder.Brabetra.Impo
 				ConvertLocal.LocalBox(LocalBox() , val );
 				CalcMatrix( mt, Sheet().SpaceRule() );
 				ILocalSpace.TransRect( mt , val);
+				mt.Dispose();
 				return new RectangleF( val[0], val[1], val[2] - val[0], val[3] -val[1]);
 			}
 		}

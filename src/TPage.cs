@@ -128,8 +128,8 @@ namespace Founder.Brabetra.Impo
         }
 
         /// <summary>
-        /// Unknown element names throw in Enum.Parse and are dropped by the catch. A mark whose
-        /// Load throws has already been added.
+        /// Unknown element names throw in Enum.Parse and are dropped by the catch. A mark is added
+        /// only once its Load has run, so one whose Load throws is dropped too.
         /// </summary>
         private void LoadMarks(XNode node, System.Collections.Generic.List<TPlaceObj> v)
         {
@@ -140,8 +140,8 @@ namespace Founder.Brabetra.Impo
                 TPlaceObj o = TObjCreator(t);
                 if (o != null)
                 {
-                    FMarks.Add(o);
                     o.Load(node);
+                    FMarks.Add(o);
                 }
             }
             catch
@@ -274,6 +274,7 @@ namespace Founder.Brabetra.Impo
             Matrix mt = new Matrix(1, 0, 0, 1, Pt1.X - 50, Pt1.Y);
             g.SetTransForm(mt);
             g.DrawTxt(new RectangleF(0, 0, w / 2, h / 8), h / 10, Str1, true, true);
+            mt.Dispose();
         }
 
         /// <summary>

@@ -136,16 +136,15 @@ namespace Founder.Brabetra.Impo
         {
             string s = ((XElement)node).Name.ToString();
             // An element name that is not a PlaceObjType makes Enum.Parse throw; the catch drops
-            // that element. The object is added before Load, so one whose Load throws stays in the
-            // list.
+            // that element. The object is added after Load, so one whose Load throws is dropped too.
             try
             {
                 PlaceObjType t = (PlaceObjType)Enum.Parse(typeof(PlaceObjType), s);
                 TPlaceObj o = TObjCreator(t, (ILocalSite)Parent());
                 if (o != null)
                 {
-                    v.Add(o);
                     o.Load(node);
+                    v.Add(o);
                 }
             }
             catch
@@ -162,8 +161,8 @@ namespace Founder.Brabetra.Impo
                 TPlaceObj o = TObjCreator(t, this);
                 if (o != null)
                 {
-                    FMarks.Add(o);
                     o.Load(node);
+                    FMarks.Add(o);
                 }
             }
             catch
@@ -792,6 +791,7 @@ namespace Founder.Brabetra.Impo
             ConvertLocal.LocalBox(LocalBox(), Box);
             g.DrawRc(new PointF(0, 0), Box[2], Box[3]);
             g.RestoreTransForm();
+            mt.Dispose();
             g.EndObj();
         }
         #endregion
