@@ -75,8 +75,9 @@ namespace Founder.Brabetra.Impo
             // file path.
             string fn = Path.Combine(textPath, barCodeID + ".bmp");
 
-            // The bool result is ignored, so DrawImage runs even if generation failed.
-            wrap.GenerateBarCodeJpg(fn);
+            // Without an image there is nothing to place.
+            if (!wrap.GenerateBarCodeJpg(fn))
+                return;
 
             float[] bBox = new float[4];
             ConvertLocal.LocalRect(this.LocalRect, bBox);
@@ -145,7 +146,9 @@ namespace Founder.Brabetra.Impo
         {
             try
             {
-                BarCodeWrap.GenerateBarCode(savePath, strBCName, Parameter);
+                // The native library returns 0 when it has written the bitmap.
+                if (BarCodeWrap.GenerateBarCode(savePath, strBCName, Parameter) != 0)
+                    return false;
             }
             catch (Exception)
             {
