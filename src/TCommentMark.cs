@@ -373,8 +373,7 @@ namespace Founder.Brabetra.Impo
 						"Blue"
 					};
                 strTxt = strTxt.Replace("($COLORNAME)", "");
-                // The return value is discarded, so strTxt is unchanged.
-                strTxt.TrimEnd(new char[]{});
+                strTxt = strTxt.TrimEnd(new char[]{});
                 if (!Bag.GetBool(PropName.BHorizontal))
                 {
                     g.DrawVertTxt(rect, w, strTxt, true);
@@ -520,9 +519,10 @@ namespace Founder.Brabetra.Impo
                                 g.DrawBackTxt(rectRevert, h, mainStrs[nMain]);//画转为背面文字
                                 rectRevert.Width -= h * 3.0f / 5.0f * mainStrs[nMain].Length;
                             }
-                            if (Bag.GetBool(PropName.FontIsBlack))
+                            // The text's own colour, as set at the top (black with FontIsBlack).
+                            if (nColor != (int)Color.Absence)
                             {
-                                g.SetBrushCMYK(0.0f, 0.0f, 0.0f, 1.0f);
+                                g.SetBrushCMYK(CMYK[0], CMYK[1], CMYK[2], CMYK[3]);
                             }
                             else
                             {
@@ -586,6 +586,7 @@ namespace Founder.Brabetra.Impo
                         pSpace.CoreMatrix(mtCore);
                         // Append order makes each parent's transform apply after its child's.
                         mtAll.Multiply(mtCore, System.Drawing.Drawing2D.MatrixOrder.Append);
+                        mtCore.Dispose();
                         pSpace = pSpace.Parent();
                     } while (pSpace != null);
 
@@ -593,6 +594,8 @@ namespace Founder.Brabetra.Impo
                     mtAll.Multiply(mtTmp);
 
                     mt.Multiply(mtAll);
+                    mtAll.Dispose();
+                    mtTmp.Dispose();
 
 
 
