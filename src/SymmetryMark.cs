@@ -90,12 +90,16 @@ namespace Founder.Brabetra.Impo
 					var mxTemp = new Matrix();
 					pthis.CoreMatrix(mxTemp);
 					matrixWorld.Multiply(mxTemp,MatrixOrder.Append);
+					mxTemp.Dispose();
 					pthis = pthis.Parent();
 				} while (pthis != null);
 
 				Ornament(matrixItem, rule);
 				matrixWorld.Multiply(matrixItem);
 				mt.Multiply(matrixWorld);
+				matrixWorld.Dispose();
+				matrixItem.Dispose();
+				matrixTmp.Dispose();
 			}
 			else
 			{

@@ -79,6 +79,7 @@ namespace Founder.Brabetra.Impo
                     // Appending each parent's matrix applies the child's transform first and then
                     // the outer spaces, walking up to the root.
                     matrix.Multiply(matrix4, MatrixOrder.Append);
+                    matrix4.Dispose();
                     space = space.Parent();
                 }
                 while (space != null);
@@ -86,6 +87,8 @@ namespace Founder.Brabetra.Impo
                 this.Ornament(matrix2, rule);
                 matrix.Multiply(matrix2);
                 mt.Multiply(matrix);
+                matrix.Dispose();
+                matrix2.Dispose();
             }
             else
             {

@@ -67,6 +67,7 @@ namespace Founder.Brabetra.Impo
                             pSpace.CoreMatrix(mtCore);
                         }
                         mtAll.Multiply(mtCore, System.Drawing.Drawing2D.MatrixOrder.Append);
+                        mtCore.Dispose();
                         pSpace = pSpace.Parent();
                     } while (pSpace != null);
                     Ornament(mtMirror, rule);
@@ -74,6 +75,9 @@ namespace Founder.Brabetra.Impo
                     mtAll.Multiply(mtMirror);
 
                     mt.Multiply(mtAll);
+                    mtAll.Dispose();
+                    mtMirror.Dispose();
+                    mtTmp.Dispose();
 
                     return;
                 }

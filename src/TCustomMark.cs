@@ -167,11 +167,14 @@ namespace Founder.Brabetra.Impo
                         System.Drawing.Drawing2D.Matrix mtCore = new System.Drawing.Drawing2D.Matrix();
                         pSpace.CoreMatrix(mtCore);
                         mtAll.Multiply(mtCore, System.Drawing.Drawing2D.MatrixOrder.Append);
+                        mtCore.Dispose();
                         pSpace = pSpace.Parent();
                     } while (pSpace != null);
                     Ornament(mtTmp, rule);
                     mtAll.Multiply(mtTmp);
                     mt.Multiply(mtAll);
+                    mtAll.Dispose();
+                    mtTmp.Dispose();
                     return;
                 }
             }

@@ -613,6 +613,7 @@ namespace Founder.Brabetra.Impo
             // measured as 842 x 595.
             RotateRect(matrix, array, Rotation());
             ILocalSpace.TransRect(matrix, array);
+            matrix.Dispose();
             if (_center)
             {
                 x = (array[2] - num) / 2f + _x;
@@ -692,6 +693,7 @@ namespace Founder.Brabetra.Impo
             ConvertLocal.LocalBox(Parent().LocalBox(), array);
             RotateRect(matrix, array, Rotation());
             ILocalSpace.TransRect(matrix, array);
+            matrix.Dispose();
             float outXoffset = this._originx;
             float outYoffset = this._originy;
             if (_center)

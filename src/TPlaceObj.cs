@@ -68,6 +68,7 @@ namespace Founder.Brabetra.Impo
             // Only two corners are transformed. This gives the true bounding box for rotations by
             // multiples of 90 degrees, but it can be too small for other angles.
             RectangleF rect = TransRect(matrix, re);
+            matrix.Dispose();
             return rect;
         }
         /// <summary>
@@ -191,6 +192,7 @@ namespace Founder.Brabetra.Impo
             g.SetTransForm(mt);
             OnDraw(g);
             g.RestoreTransForm();
+            mt.Dispose();
             g.EndObj();
            
 

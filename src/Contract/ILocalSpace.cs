@@ -59,6 +59,7 @@ namespace Founder.Brabetra.Impo.Contract
                 }
                 curr.CoreMatrix(mtCore);
                 localSpaceMatrix.Multiply(mtCore, MatrixOrder.Append);
+                mtCore.Dispose();
                 // The loop ends when Parent() returns null, so the chain must end at a root whose
                 // Parent() is null.
                 curr = curr.Parent();
@@ -70,6 +71,9 @@ namespace Founder.Brabetra.Impo.Contract
             // The result is prepended to whatever mt already holds. Callers that need the exact
             // transform pass in an identity matrix.
             mt.Multiply(localSpaceMatrix);
+            localSpaceMatrix.Dispose();
+            mtTemp.Dispose();
+            mtOrnament.Dispose();
         }
 
         /// <summary>
