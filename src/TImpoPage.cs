@@ -203,7 +203,7 @@ namespace Founder.Brabetra.Impo
 			pc.Pos = (int)pos;
 			float xx, yy;
 
-			if (chk || Sheet().Object().isVirtualBack)
+			if (chk)
 			{
 				pc.Rotate = BackPageBag.GetRotation(PropName.RotateS);
 				xx = BackPageBag.GetFloat(PropName.OffsetX);
