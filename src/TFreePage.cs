@@ -36,63 +36,58 @@ namespace Founder.Brabetra.Impo
 		{
 			get
 			{
-				float[] array = new float[4];
-				float[] array2 = new float[4];
-				float[] array3 = new float[4];
-				new Matrix();
-				RectangleF bleedSize = default(RectangleF);
+				float[] box = new float[4];
+				float[] bleed = new float[4];
+				float[] artMargin = new float[4];
+				RectangleF bleedSize;
 				// Bleed returns the edge flags together with the requested bleed per side, stored
 				// as X=left, Y=bottom, Width=right, Height=top.
 				EdgeOption edgeOption = base.State().Bleed(this, out bleedSize);
-				array2[0] = bleedSize.X;
-				array2[1] = bleedSize.Y;
-				array2[2] = bleedSize.Width;
-				array2[3] = bleedSize.Height;
+				bleed[0] = bleedSize.X;
+				bleed[1] = bleedSize.Y;
+				bleed[2] = bleedSize.Width;
+				bleed[3] = bleedSize.Height;
 				// Same order as the bleed array: left, bottom, right, top.
-				array3[0] = this.Bag.GetFloat(PropName.ART_LEFT);
-				array3[1] = this.Bag.GetFloat(PropName.ART_BOT);
-				array3[2] = this.Bag.GetFloat(PropName.ART_RIGHT);
-				array3[3] = this.Bag.GetFloat(PropName.ART_TOP);
-				ConvertLocal.LocalBox(this.LocalBox(), array);
+				artMargin[0] = this.Bag.GetFloat(PropName.ART_LEFT);
+				artMargin[1] = this.Bag.GetFloat(PropName.ART_BOT);
+				artMargin[2] = this.Bag.GetFloat(PropName.ART_RIGHT);
+				artMargin[3] = this.Bag.GetFloat(PropName.ART_TOP);
+				ConvertLocal.LocalBox(this.LocalBox(), box);
 				// A flagged edge, or a bleed wider than the art margin, is clamped to the art
 				// margin.
-				if ((int)(edgeOption & EdgeOption.BLEED_LEFT) > 0 || array2[0] > array3[0])
+				if ((edgeOption & EdgeOption.BLEED_LEFT) > 0 || bleed[0] > artMargin[0])
 				{
-					array2[0] = array3[0];
+					bleed[0] = artMargin[0];
 				}
-				if ((int)(edgeOption & EdgeOption.BLEED_BOTTOM) > 0 || array2[1] > array3[1])
+				if ((edgeOption & EdgeOption.BLEED_BOTTOM) > 0 || bleed[1] > artMargin[1])
 				{
-					array2[1] = array3[1];
+					bleed[1] = artMargin[1];
 				}
-				if ((int)(edgeOption & EdgeOption.BLEED_RIGHT) > 0 || array2[2] > array3[2])
+				if ((edgeOption & EdgeOption.BLEED_RIGHT) > 0 || bleed[2] > artMargin[2])
 				{
-					array2[2] = array3[2];
+					bleed[2] = artMargin[2];
 				}
-				if ((int)(edgeOption & EdgeOption.BLEED_TOP) > 0 || array2[3] > array3[3])
+				if ((edgeOption & EdgeOption.BLEED_TOP) > 0 || bleed[3] > artMargin[3])
 				{
-					array2[3] = array3[3];
+					bleed[3] = artMargin[3];
 				}
 				// On a back side the left edge is pushed out by the right bleed, so the mirrored
 				// page keeps its bleed on the matching side. The width and height are the same on
 				// both sides.
 				if (this.State().isBack || this.Sheet().Object().isVirtualBack)
 				{
-					return new RectangleF(array[0] - array2[2], array[1] - array2[1], array[2] + array2[0] + array2[2], array[3] + array2[1] + array2[3]);
+					return new RectangleF(box[0] - bleed[2], box[1] - bleed[1], box[2] + bleed[0] + bleed[2], box[3] + bleed[1] + bleed[3]);
 				}
 				// Example: a 595 x 842 page with 8.5 left and right bleed and no top or bottom
 				// bleed gives (-8.5, 0, 612, 842).
-				return new RectangleF(array[0] - array2[0], array[1] - array2[1], array[2] + array2[0] + array2[2], array[3] + array2[1] + array2[3]);
+				return new RectangleF(box[0] - bleed[0], box[1] - bleed[1], box[2] + bleed[0] + bleed[2], box[3] + bleed[1] + bleed[3]);
 			}
 		}
 
 		public override RectangleF LocalBox()
 		{
-			float[] array = new float[4];
 			// The trim box always starts at the local origin, so its size is the whole rectangle.
-			array[1] = (array[0] = 0f);
-			array[2] = this.PageSize.Width;
-			array[3] = this.PageSize.Height;
-			return new RectangleF(array[0], array[1], array[2], array[3]);
+			return new RectangleF(0f, 0f, this.PageSize.Width, this.PageSize.Height);
 		}
 
 		public override int Column
@@ -115,20 +110,13 @@ namespace Founder.Brabetra.Impo
         {
             get
             {
-                SizeF dimensions = default(SizeF);
-                float @float = this.Bag.GetFloat(PropName.TrimBox_width);
-                float float2 = this.Bag.GetFloat(PropName.TrimBox_height);                
-                dimensions.Width = @float;
-                dimensions.Height = float2;
-                return dimensions;
+                return new SizeF(this.Bag.GetFloat(PropName.TrimBox_width), this.Bag.GetFloat(PropName.TrimBox_height));
             }
         }
 
 		public override float Rotation()
 		{
-            float fl = 0f;
-            fl = this.Bag.GetRotation(PropName.TPLRotation);
-            return fl;
+            return this.Bag.GetRotation(PropName.TPLRotation);
 		}
 
 		public override  void Offset(out float x, out float y)
@@ -156,7 +144,7 @@ namespace Founder.Brabetra.Impo
             PageContent pc = new PageContent(this);
             float[] sheetBox = new float[4];
             ConvertLocal.LocalBox(this.LocalBox(), sheetBox);
-            int anchorPoint = 0;
+            int anchorPoint;
             float pageX;
             float pageY;
             bool isBack = base.State().isBack;
@@ -184,9 +172,8 @@ namespace Founder.Brabetra.Impo
             pc.Pos = anchorPoint;
             pc.OriginX = pageX;
             pc.OriginY = pageY;
-            // Anchor 4 is CENTER in ReferencePoint order. Only there is the page centred on the
-            // sheet.
-            pc.Center = (anchorPoint == 4);
+            // Only the CENTER anchor centres the page on the sheet.
+            pc.Center = (anchorPoint == (int)ReferencePoint.CENTER);
             ConvertLocal.PageBBox(this.State().PageBBox(this), pc.Box);//单页版式缩放矩形
             // Box[2] and Box[3] hold the right and top edges, not width and height. Scaling keeps
             // the left and bottom corner fixed, so 0..600 at scale 0.5 becomes 0..300.
@@ -195,51 +182,49 @@ namespace Founder.Brabetra.Impo
                 pc.Box[2] = pc.Box[0] + (pc.Box[2] - pc.Box[0]) * pc.PageScaleXY;
                 pc.Box[3] = pc.Box[1] + (pc.Box[3] - pc.Box[1]) * pc.PageScaleXY;
             }
-            PointF pageOffset = default(PointF);
-            pageOffset = this.State().PageOffset(this);
+            PointF pageOffset = this.State().PageOffset(this);
             pc.OffsetX = pageOffset.X;
             pc.OffsetY = pageOffset.Y;
-            // Anchors follow ReferencePoint order, with 0 as top left and 8 as bottom right. Top
-            // and right anchors measure the position inward from the far sheet edge, and centre
-            // anchors ignore that axis.
+            // Top and right anchors measure the position inward from the far sheet edge, and
+            // centre anchors ignore that axis.
             switch (anchorPoint)
             {
-                case 0:
+                case (int)ReferencePoint.TOP_LEFT:
                     pc.X = pageX;
                     // Top anchors: Y is the sheet height minus the distance from the top minus the
                     // page top edge.
                     pc.Y = sheetBox[3] - pageY - pc.Box[3];
                     break;
-                case 1:
+                case (int)ReferencePoint.TOP_CENTER:
                     pc.X = sheetBox[2] / 2f - pc.Box[2] / 2f;
                     pc.Y = sheetBox[3] - pageY - pc.Box[3];
                     break;
-                case 2:
+                case (int)ReferencePoint.TOP_RIGHT:
                     pc.X = sheetBox[2] - pageX - pc.Box[2];
                     pc.Y = sheetBox[3] - pageY - pc.Box[3];
                     break;
-                case 3:
+                case (int)ReferencePoint.CENTER_LEFT:
                     pc.X = pageX;
                     pc.Y = sheetBox[3] / 2f - pc.Box[3] / 2f;
                     break;
-                case 4:
+                case (int)ReferencePoint.CENTER:
                     pc.X = pageX;
                     pc.Y = pageY;
                     pc.Center = true;
                     break;
-                case 5:
+                case (int)ReferencePoint.CENTER_RIGHT:
                     pc.X = sheetBox[2] - pageX - pc.Box[2];
                     pc.Y = sheetBox[3] / 2f - pc.Box[3] / 2f;
                     break;
-                case 6:
+                case (int)ReferencePoint.BOTTOM_LEFT:
                     pc.X = pageX;
                     pc.Y = pageY;
                     break;
-                case 7:
+                case (int)ReferencePoint.BOTTOM_CENTER:
                     pc.X = sheetBox[2] / 2f - pc.Box[2] / 2f;
                     pc.Y = pageY;
                     break;
-                case 8:
+                case (int)ReferencePoint.BOTTOM_RIGHT:
                     pc.X = sheetBox[2] - pageX - pc.Box[2];
                     pc.Y = pageY;
                     break;
@@ -309,7 +294,7 @@ namespace Founder.Brabetra.Impo
             // cleared.
             _center = _lockOrg = true;
             _originx = _originy = 0f;
-            this._pos = 4;
+            this._pos = (int)ReferencePoint.CENTER;
         }
 
         public float X
@@ -493,7 +478,7 @@ namespace Founder.Brabetra.Impo
                 float offsety = 0f;
                 switch (this._pos)
                 {
-                    case 0:
+                    case (int)ReferencePoint.TOP_LEFT:
                         {
                             if (_originx < 0)
                             {
@@ -505,7 +490,7 @@ namespace Founder.Brabetra.Impo
                             }
                             break;
                         }
-                    case 1:
+                    case (int)ReferencePoint.TOP_CENTER:
                         {
                             offsetx = _originx / 2;
                             if (_originy < 0)
@@ -514,7 +499,7 @@ namespace Founder.Brabetra.Impo
                             }
                             break;
                         }
-                    case 2:
+                    case (int)ReferencePoint.TOP_RIGHT:
                         {
                             if (_originx < 0)
                             {
@@ -526,7 +511,7 @@ namespace Founder.Brabetra.Impo
                             }
                             break;
                         }
-                    case 3:
+                    case (int)ReferencePoint.CENTER_LEFT:
                         {
                             if (_originx < 0)
                             {
@@ -535,13 +520,13 @@ namespace Founder.Brabetra.Impo
                             offsety = _originy / 2;
                             break;
                         }
-                    case 4:
+                    case (int)ReferencePoint.CENTER:
                         {
                             offsetx = _originx / 2;
                             offsety = _originy / 2;
                             break;
                         }
-                    case 5:
+                    case (int)ReferencePoint.CENTER_RIGHT:
                         {
                             if (_originx < 0)
                             {
@@ -550,7 +535,7 @@ namespace Founder.Brabetra.Impo
                             offsety = _originy / 2;
                             break;
                         }
-                    case 6:
+                    case (int)ReferencePoint.BOTTOM_LEFT:
                         {
                             if (_originx < 0)
                             {
@@ -562,7 +547,7 @@ namespace Founder.Brabetra.Impo
                             }
                             break;
                         }
-                    case 7:
+                    case (int)ReferencePoint.BOTTOM_CENTER:
                         {
                             offsetx = _originx / 2;
                             if (_originy < 0)
@@ -571,7 +556,7 @@ namespace Founder.Brabetra.Impo
                             }
                             break;
                         }
-                    case 8:
+                    case (int)ReferencePoint.BOTTOM_RIGHT:
                         {
                             if (_originx < 0)
                             {
@@ -601,74 +586,74 @@ namespace Founder.Brabetra.Impo
         /// </summary>
         public override void Offset(out float x, out float y)
         {
-            float[] array = new float[4];
-            float num;
-            float num2;
+            float[] box = new float[4];
+            float width;
+            float height;
             Matrix matrix = new Matrix();
-            ConvertLocal.LocalBox(LocalBox(), array);
-            num = array[2] - array[0];
-            num2 = array[3] - array[1];
-            ConvertLocal.LocalBox(Parent().LocalBox(), array);
+            ConvertLocal.LocalBox(LocalBox(), box);
+            width = box[2] - box[0];
+            height = box[3] - box[1];
+            ConvertLocal.LocalBox(Parent().LocalBox(), box);
             // The parent box is rotated first, so at 90 or 270 degrees a 595 x 842 parent is
             // measured as 842 x 595.
-            RotateRect(matrix, array, Rotation());
-            ILocalSpace.TransRect(matrix, array);
+            RotateRect(matrix, box, Rotation());
+            ILocalSpace.TransRect(matrix, box);
             matrix.Dispose();
             if (_center)
             {
-                x = (array[2] - num) / 2f + _x;
-                y = (array[3] - num2) / 2f + _y;
+                x = (box[2] - width) / 2f + _x;
+                y = (box[3] - height) / 2f + _y;
                 return;
             }
-            // Case 4 is not listed here because Center handles it. Any other value falls through
+            // CENTER is not listed here because Center handles it. Any other value falls through
             // to (0, 0).
             switch (_pos)
             {
-                case 0:
+                case (int)ReferencePoint.TOP_LEFT:
                     {
                         x = _originx;
-                        y = array[3] - num2 - _originy;
+                        y = box[3] - height - _originy;
                         return;
                     }
-                case 1:
+                case (int)ReferencePoint.TOP_CENTER:
                     {
-                        x = (array[2] - num) / 2f + _originx;
-                        y = array[3] - num2 - _originy;
+                        x = (box[2] - width) / 2f + _originx;
+                        y = box[3] - height - _originy;
                         return;
                     }
-                case 2:
+                case (int)ReferencePoint.TOP_RIGHT:
                     {
-                        x = array[2] - num - _originx;
-                        y = array[3] - num2 - _originy;
+                        x = box[2] - width - _originx;
+                        y = box[3] - height - _originy;
                         return;
                     }
-                case 3:
+                case (int)ReferencePoint.CENTER_LEFT:
                     {
                         x = _x;
-                        y = (array[3] - num2) / 2f + _originy;
+                        y = (box[3] - height) / 2f + _originy;
                         return;
                     }
-                case 5:
+                case (int)ReferencePoint.CENTER_RIGHT:
                     {
-                        x = array[2] - num - _originx;
-                        y = (array[3] - num2) / 2f + _originy;
+                        x = box[2] - width - _originx;
+                        y = (box[3] - height) / 2f + _originy;
                         return;
                     }
-                case 6:
+                case (int)ReferencePoint.BOTTOM_LEFT:
                     {
                         x = _x;
                         y = _y;
                         return;
                     }
-                case 7:
+                case (int)ReferencePoint.BOTTOM_CENTER:
                     {
-                        x = (array[2] - num) / 2f + _originx;
+                        x = (box[2] - width) / 2f + _originx;
                         y = _y;
                         return;
                     }
-                case 8:
+                case (int)ReferencePoint.BOTTOM_RIGHT:
                     {
-                        x = array[2] - num - _originx;
+                        x = box[2] - width - _originx;
                         y = _originy;
                         return;
                     }
@@ -683,16 +668,16 @@ namespace Founder.Brabetra.Impo
         /// </summary>
         public void ZoomToFitOffset(out float x, out float y)
         {
-            float[] array = new float[4];
-            float num;
-            float num2;
+            float[] box = new float[4];
+            float width;
+            float height;
             Matrix matrix = new Matrix();
-            ConvertLocal.LocalBox(LocalBox(), array);
-            num = array[2] - array[0];
-            num2 = array[3] - array[1];
-            ConvertLocal.LocalBox(Parent().LocalBox(), array);
-            RotateRect(matrix, array, Rotation());
-            ILocalSpace.TransRect(matrix, array);
+            ConvertLocal.LocalBox(LocalBox(), box);
+            width = box[2] - box[0];
+            height = box[3] - box[1];
+            ConvertLocal.LocalBox(Parent().LocalBox(), box);
+            RotateRect(matrix, box, Rotation());
+            ILocalSpace.TransRect(matrix, box);
             matrix.Dispose();
             float outXoffset = this._originx;
             float outYoffset = this._originy;
@@ -701,8 +686,8 @@ namespace Founder.Brabetra.Impo
                 // The origin is subtracted before halving and then added back, so the centred
                 // result is offset by half the origin. Example: a 100-wide slack with origin 10
                 // gives 45 + 10 = 55.
-                x = (array[2] - num - outXoffset) / 2f + outXoffset;
-                y = (array[3] - num2 - outYoffset) / 2f + _originy;
+                x = (box[2] - width - outXoffset) / 2f + outXoffset;
+                y = (box[3] - height - outYoffset) / 2f + _originy;
                 return;
             }
             else
@@ -721,51 +706,51 @@ namespace Founder.Brabetra.Impo
             }
             switch (_pos)
             {
-                case 0:
+                case (int)ReferencePoint.TOP_LEFT:
                     {
                         x = outXoffset;
-                        y = array[3] - num2 - outYoffset;
+                        y = box[3] - height - outYoffset;
                         return;
                     }
-                case 1:
+                case (int)ReferencePoint.TOP_CENTER:
                     {
-                        x = (array[2] - num-outXoffset) / 2f + outXoffset;
-                        y = array[3] - num2 - outYoffset;
+                        x = (box[2] - width-outXoffset) / 2f + outXoffset;
+                        y = box[3] - height - outYoffset;
                         return;
                     }
-                case 2:
+                case (int)ReferencePoint.TOP_RIGHT:
                     {
-                        x = array[2] - num - outXoffset;
-                        y = array[3] - num2 - outYoffset;
+                        x = box[2] - width - outXoffset;
+                        y = box[3] - height - outYoffset;
                         return;
                     }
-                case 3:
+                case (int)ReferencePoint.CENTER_LEFT:
                     {
                         x = outXoffset;
-                        y = (array[3] - num2-outYoffset) / 2f + _originy;
+                        y = (box[3] - height-outYoffset) / 2f + _originy;
                         return;
                     }
-                case 5:
+                case (int)ReferencePoint.CENTER_RIGHT:
                     {
-                        x = array[2] - num - outXoffset;
-                        y = (array[3] - num2-outYoffset) / 2f + _originy;
+                        x = box[2] - width - outXoffset;
+                        y = (box[3] - height-outYoffset) / 2f + _originy;
                         return;
                     }
-                case 6:
+                case (int)ReferencePoint.BOTTOM_LEFT:
                     {
                         x = outXoffset;
                         y = outYoffset;
                         return;
                     }
-                case 7:
+                case (int)ReferencePoint.BOTTOM_CENTER:
                     {
-                        x = (array[2] - num-outXoffset) / 2f + outXoffset;
+                        x = (box[2] - width-outXoffset) / 2f + outXoffset;
                         y = outYoffset;
                         return;
                     }
-                case 8:
+                case (int)ReferencePoint.BOTTOM_RIGHT:
                     {
-                        x = array[2] - num - outXoffset;
+                        x = box[2] - width - outXoffset;
                         y = outYoffset;
                         return;
                     }
@@ -786,36 +771,36 @@ namespace Founder.Brabetra.Impo
                 Parent().Ornament(mt, _rule);
             }
             float rot = Rotation();
-            float[] array = new float[4];
-            float num = 0f;
-            float num2 = 0f;
-            ConvertLocal.LocalBox(Parent().LocalBox(), array);
+            float[] box = new float[4];
+            float x = 0f;
+            float y = 0f;
+            ConvertLocal.LocalBox(Parent().LocalBox(), box);
             // The rotation pivot is the parent corner that ends up at the bottom left after
             // turning. Angles other than 0, 90, 180 or 270 pivot on (0, 0).
             switch ((int)rot)
             {
                 case 0:
                     {
-                        num = array[0];
-                        num2 = array[1];
+                        x = box[0];
+                        y = box[1];
                         break;
                     }
                 case 90:
                     {
-                        num = array[2];
-                        num2 = array[1];
+                        x = box[2];
+                        y = box[1];
                         break;
                     }
                 case 180:
                     {
-                        num = array[2];
-                        num2 = array[3];
+                        x = box[2];
+                        y = box[3];
                         break;
                     }
                 case 270:
                     {
-                        num = array[0];
-                        num2 = array[3];
+                        x = box[0];
+                        y = box[3];
                         break;
                     }
                 default:
@@ -823,19 +808,19 @@ namespace Founder.Brabetra.Impo
                         break;
                     }
             }
-            mt.RotateAt(rot, new PointF(num, num2));
-            mt.Translate(num, num2);
+            mt.RotateAt(rot, new PointF(x, y));
+            mt.Translate(x, y);
             if (IsZoomToFit)
             {
-                ZoomToFitOffset(out num, out num2);
+                ZoomToFitOffset(out x, out y);
             }
             else
             {
-                Offset(out num, out num2);
+                Offset(out x, out y);
             }
-            mt.Translate(num, num2);
-            ConvertLocal.LocalBox(LocalBox(), array);
-            mt.Translate(-array[0], -array[1]);
+            mt.Translate(x, y);
+            ConvertLocal.LocalBox(LocalBox(), box);
+            mt.Translate(-box[0], -box[1]);
         }
     }
 }
