@@ -51,7 +51,7 @@ namespace Founder.Brabetra.Impo
 		{
 			get
 			{
-				SizeF seat = new SizeF();
+				SizeF size = new SizeF();
 				float w = Bag.GetFloat(PropName.PageW);     //页面宽度
 				float h = Bag.GetFloat(PropName.PageH);	    //页面高度
 
@@ -59,17 +59,15 @@ namespace Founder.Brabetra.Impo
 				// and every page takes the imposition's real page size.
 				if(!FImp.IsAdjustByRealPage)
 				{
-					seat.Width = w;
-					seat.Height = h;
+					size.Width = w;
+					size.Height = h;
 				}
 				else
 				{
-					SizeF page = FImp.RealPageSize;
-					seat.Width = (float)page.Width;
-					seat.Height = (float)FImp.RealPageSize.Height;
+					size = FImp.RealPageSize;
 				}
 
-				return seat;
+				return size;
 			}
 		}
 
@@ -104,43 +102,42 @@ namespace Founder.Brabetra.Impo
 			get
 			{
 				float[] box = new float[4]; //裁切区域
-				float[] page = new float[4];    //页面区域
-				float[] ploc = new float[4];    //出血区域
-				Matrix ctm = new Matrix();
-				RectangleF r = new RectangleF();
+				float[] bleed = new float[4];    //页面出血
+				float[] bleedExt = new float[4];    //出血区域
+				RectangleF r;
 				// Bleed reports which sides lie on a sheet edge; each side below is replaced by
 				// the stored bleed extension when it is on an edge or when the computed bleed
 				// exceeds the stored one.
-				EdgeOption em = State().Bleed(this, out r);
+				EdgeOption edges = State().Bleed(this, out r);
 
-				page[0] = r.X;
-				page[1] = r.Y;
-				page[2] = r.Width;
-				page[3] = r.Height;
+				bleed[0] = r.X;
+				bleed[1] = r.Y;
+				bleed[2] = r.Width;
+				bleed[3] = r.Height;
 
-				// The order is left, bottom, right, top, matching page[] so that index 2 is right
+				// The order is left, bottom, right, top, matching bleed[] so that index 2 is right
 				// and index 3 is top.
-				ploc[0] = Bag.GetFloat(PropName.BleedExtL);
-				ploc[1] = Bag.GetFloat(PropName.BleedExtB);
-				ploc[2] = Bag.GetFloat(PropName.BleedExtR);
-				ploc[3] = Bag.GetFloat(PropName.BleedExtT);
+				bleedExt[0] = Bag.GetFloat(PropName.BleedExtL);
+				bleedExt[1] = Bag.GetFloat(PropName.BleedExtB);
+				bleedExt[2] = Bag.GetFloat(PropName.BleedExtR);
+				bleedExt[3] = Bag.GetFloat(PropName.BleedExtT);
 				ConvertLocal.LocalBox(LocalBox(), box);
 
-				if ((em & EdgeOption.LineL) > 0 || page[0] > ploc[0])
+				if ((edges & EdgeOption.LineL) > 0 || bleed[0] > bleedExt[0])
 				{
-					page[0] = ploc[0];
+					bleed[0] = bleedExt[0];
 				}
-				if ((em & EdgeOption.LineB) > 0 || page[1] > ploc[1])
+				if ((edges & EdgeOption.LineB) > 0 || bleed[1] > bleedExt[1])
 				{
-					page[1] = ploc[1];
+					bleed[1] = bleedExt[1];
 				}
-				if ((em & EdgeOption.LineR) > 0 || page[2] > ploc[2])
+				if ((edges & EdgeOption.LineR) > 0 || bleed[2] > bleedExt[2])
 				{
-					page[2] = ploc[2];
+					bleed[2] = bleedExt[2];
 				}
-				if ((em & EdgeOption.LineT) > 0 || page[3] > ploc[3])
+				if ((edges & EdgeOption.LineT) > 0 || bleed[3] > bleedExt[3])
 				{
-					page[3] = ploc[3];
+					bleed[3] = bleedExt[3];
 				}
 
 
@@ -149,13 +146,13 @@ namespace Founder.Brabetra.Impo
 				{
 					// On a back or virtual-back side the page is mirrored, so the right bleed is
 					// subtracted from X instead of the left; the width still adds both sides.
-					return new RectangleF(box[0] - page[2], box[1] - page[1], box[2] + page[0] + page[2], box[3] + page[1] + page[3]);
+					return new RectangleF(box[0] - bleed[2], box[1] - bleed[1], box[2] + bleed[0] + bleed[2], box[3] + bleed[1] + bleed[3]);
 				}
 				else
 				{
 					// Example: box (0,0,100,200) with bleeds L=8, B=5, R=3, T=2 gives
 					// (-8,-5,111,207).
-					return new RectangleF(box[0] - page[0], box[1] - page[1], box[2] + page[0] + page[2], box[3] + page[1] + page[3]);
+					return new RectangleF(box[0] - bleed[0], box[1] - bleed[1], box[2] + bleed[0] + bleed[2], box[3] + bleed[1] + bleed[3]);
 				}
 			}
 		}
@@ -168,8 +165,7 @@ namespace Founder.Brabetra.Impo
 		{
 			get
 			{
-				int col = FImp.Columns;
-				return (FPageNo % col);
+				return FPageNo % FImp.Columns;
 			}
 		}
 
@@ -177,22 +173,21 @@ namespace Founder.Brabetra.Impo
 		{
 			get
 			{
-				int col = FImp.Columns;
-				return (FPageNo / col);
+				return FPageNo / FImp.Columns;
 			}
 		}
 
 		public override void ContentCTM(Matrix mt)
 		{
 			PageContent pc = new PageContent(this);
-			float[] olddsp = new float[4];
+			float[] pageBox = new float[4];
 
-			ConvertLocal.LocalBox(LocalBox(), olddsp);
+			ConvertLocal.LocalBox(LocalBox(), pageBox);
 
 			// Anchor, rotation and offsets all come from the back bag on a back or virtual-back side.
-			bool chk = State().isBack || Sheet().Object().isVirtualBack;
+			bool onBack = State().isBack || Sheet().Object().isVirtualBack;
 			ReferencePoint pos;
-			if (chk)
+			if (onBack)
 			{
 				pos = BackPageBag.GetAnchorPoint(PropName.PageRefPoint);
 			}
@@ -201,24 +196,24 @@ namespace Founder.Brabetra.Impo
 				pos = FrontPageBag.GetAnchorPoint(PropName.PageRefPoint);
 			}
 			pc.Pos = (int)pos;
-			float xx, yy;
+			float contentOffsetX, contentOffsetY;
 
-			if (chk)
+			if (onBack)
 			{
 				pc.Rotate = BackPageBag.GetRotation(PropName.RotateS);
-				xx = BackPageBag.GetFloat(PropName.OffsetX);
-				yy = BackPageBag.GetFloat(PropName.OffsetY);
+				contentOffsetX = BackPageBag.GetFloat(PropName.OffsetX);
+				contentOffsetY = BackPageBag.GetFloat(PropName.OffsetY);
 			}
 			else
 			{
 				pc.Rotate = FrontPageBag.GetRotation(PropName.RotateS);
-				xx = FrontPageBag.GetFloat(PropName.OffsetX);
-				yy = FrontPageBag.GetFloat(PropName.OffsetY);
+				contentOffsetX = FrontPageBag.GetFloat(PropName.OffsetX);
+				contentOffsetY = FrontPageBag.GetFloat(PropName.OffsetY);
 			}
 			pc.IsZoomToFit = IsZoomToFit;
-			pc.PageScaleXY = GetPageScaleXY(pc.Rotate, (int)pos, xx, yy);
-			pc.OriginX = xx;
-			pc.OriginY = yy;
+			pc.PageScaleXY = GetPageScaleXY(pc.Rotate, (int)pos, contentOffsetX, contentOffsetY);
+			pc.OriginX = contentOffsetX;
+			pc.OriginY = contentOffsetY;
 
 			pc.Center = (pos == ReferencePoint.CENTER);
 			ConvertLocal.PageBBox(State().PageBBox(this), pc.Box);
@@ -231,8 +226,7 @@ namespace Founder.Brabetra.Impo
 				pc.Box[3] = pc.Box[1] + (pc.Box[3] - pc.Box[1]) * pc.PageScaleXY;
 			}
 
-			PointF offset = new PointF();
-			offset = State().PageOffset(this);
+			PointF offset = State().PageOffset(this);
 			pc.OffsetX = offset.X;
 			pc.OffsetY = offset.Y;
 
@@ -240,63 +234,63 @@ namespace Founder.Brabetra.Impo
 			{
 				case ReferencePoint.BOTTOM_LEFT:
 					{
-						pc.X = xx;
-						// The Y value is measured from the top: bottom anchoring places the box yy
-						// above the bottom edge of the page box.
-						pc.Y = olddsp[3] - yy - pc.Box[3];
+						pc.X = contentOffsetX;
+						// The Y value is measured from the top: bottom anchoring places the box
+						// contentOffsetY above the bottom edge of the page box.
+						pc.Y = pageBox[3] - contentOffsetY - pc.Box[3];
 					}
 					break;
 				case ReferencePoint.BOTTOM_CENTER:
 					{
-						// Horizontal centring ignores xx; for example a page width of 200 and a
-						// box width of 150 gives X = 25.
-						pc.X = olddsp[2] / 2 - pc.Box[2] / 2;
-						pc.Y = olddsp[3] - yy - pc.Box[3];
+						// Horizontal centring ignores contentOffsetX; for example a page width of
+						// 200 and a box width of 150 gives X = 25.
+						pc.X = pageBox[2] / 2 - pc.Box[2] / 2;
+						pc.Y = pageBox[3] - contentOffsetY - pc.Box[3];
 					}
 					break;
 				case ReferencePoint.BOTTOM_RIGHT:
 					{
-						pc.X = olddsp[2] - xx - pc.Box[2];
-						pc.Y = olddsp[3] - yy - pc.Box[3];
+						pc.X = pageBox[2] - contentOffsetX - pc.Box[2];
+						pc.Y = pageBox[3] - contentOffsetY - pc.Box[3];
 					}
 					break;
 				case ReferencePoint.CENTER_LEFT:
 					{
-						pc.X = xx;
-						pc.Y = olddsp[3] / 2 - pc.Box[3] / 2;
+						pc.X = contentOffsetX;
+						pc.Y = pageBox[3] / 2 - pc.Box[3] / 2;
 					}
 					break;
 				case ReferencePoint.CENTER:
 					{
 						// For the centre anchor the offsets are passed through unchanged and
 						// pc.Center marks the values as centre-relative.
-						pc.X = xx;
-						pc.Y = yy;
+						pc.X = contentOffsetX;
+						pc.Y = contentOffsetY;
 						pc.Center = true;
 					}
 					break;
 				case ReferencePoint.CENTER_RIGHT:
 					{
-						pc.X = olddsp[2] - xx - pc.Box[2];
-						pc.Y = olddsp[3] / 2 - pc.Box[3] / 2;
+						pc.X = pageBox[2] - contentOffsetX - pc.Box[2];
+						pc.Y = pageBox[3] / 2 - pc.Box[3] / 2;
 					}
 					break;
 				case ReferencePoint.TOP_LEFT:
 					{
-						pc.X = xx;
-						pc.Y = yy;
+						pc.X = contentOffsetX;
+						pc.Y = contentOffsetY;
 					}
 					break;
 				case ReferencePoint.TOP_CENTER:
 					{
-						pc.X = olddsp[2] / 2 - pc.Box[2] / 2;
-						pc.Y = yy;
+						pc.X = pageBox[2] / 2 - pc.Box[2] / 2;
+						pc.Y = contentOffsetY;
 					}
 					break;
 				case ReferencePoint.TOP_RIGHT:
 					{
-						pc.X = olddsp[2] - xx - pc.Box[2];
-						pc.Y = yy;
+						pc.X = pageBox[2] - contentOffsetX - pc.Box[2];
+						pc.Y = contentOffsetY;
 					}
 					break;
 			}
