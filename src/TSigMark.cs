@@ -1,7 +1,6 @@
 using Founder.Brabetra.Impo.Contract;
 using System;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 namespace Founder.Brabetra.Impo
 {
@@ -105,7 +104,7 @@ namespace Founder.Brabetra.Impo
 			Bag.SetBool(PropName.BWKIND, true);
 			Bag.SetBool(PropName.VERT, false);
 			//
-			Bag.SetFloat(PropName.WIDTH2, (float)(fDef * 15));
+			Bag.SetFloat(PropName.WIDTH2, fDef * 15);
 			Bag.SetDirection(PropName.DIRECTION, Direction.DOWN);
 			Bag.SetInt(PropName.STEP, 1);
 			Bag.SetBool(PropName.RESOLVE, false);
@@ -140,18 +139,18 @@ namespace Founder.Brabetra.Impo
 			float[] BBox = new float[4];
 			float Sign_Len = Bag.GetFloat(PropName.WIDTH2);
 			BBox[0] = BBox[1] = 0;
-			var Sig_Width0 = Bag.GetFloat(PropName.WIDTH);
-			var Sig_Heigth = Bag.GetFloat(PropName.HEIGHT);
+			var Sig_Width = Bag.GetFloat(PropName.WIDTH);
+			var Sig_Height = Bag.GetFloat(PropName.HEIGHT);
 			if (Bag.GetBool(PropName.VERT) == true)
 			{
-				BBox[3] = Sig_Width0;
-				BBox[2] = Sig_Heigth;
+				BBox[3] = Sig_Width;
+				BBox[2] = Sig_Height;
 				BBox[2] = Sign_Len;
 			}
 			else
 			{
-				BBox[2] = Sig_Width0;
-				BBox[3] = Sig_Heigth;
+				BBox[2] = Sig_Width;
+				BBox[3] = Sig_Height;
 				BBox[3] = Sign_Len;
 			}
 			return new RectangleF(BBox[0], BBox[1], BBox[2], BBox[3]);
@@ -171,10 +170,10 @@ namespace Founder.Brabetra.Impo
 			string strTmp = Bag.GetStr(PropName.TXTTEMPLET);
 
 			string strVar;
-			bool isVert = false;	//默认横向
+			bool isReverse = false;
 			if (Bag.IsContain(PropName.REVERSE))
 			{
-				isVert = Bag.GetBool(PropName.REVERSE);
+				isReverse = Bag.GetBool(PropName.REVERSE);
 			}
 			// NumberToChinese fills this buffer and leaves trailing NULs, which are trimmed below.
 			char[] szVar = new char[748];
@@ -184,12 +183,12 @@ namespace Founder.Brabetra.Impo
 			nID += Bag.GetInt(PropName.INITIALNO) - 1;
 
 			//($SIG_ID)
-			var szFront = Resource.IDS_BACK;
+			var szBack = Resource.IDS_BACK;
 			// Chinese numerals are used only for horizontal marks when the resource strings are
 			// the Chinese ones; otherwise plain digits.
 			if (!Bag.GetBool(PropName.VERT))
 			{
-				if (szFront == "背面")
+				if (szBack == "背面")
 				{
 					NumberFormat.NumberToChinese((uint)(nID + 1), szVar);
 					strVar = new string(szVar);
@@ -212,7 +211,7 @@ namespace Founder.Brabetra.Impo
 			long dwVar = State().SheetInx + 1;
 			if (!Bag.GetBool(PropName.VERT))
 			{
-				if (szFront == "背面")
+				if (szBack == "背面")
 				{
 					NumberFormat.NumberToChinese((uint)dwVar, szVar);
 					strVar = new string(szVar);
@@ -233,7 +232,7 @@ namespace Founder.Brabetra.Impo
 			//($SURFACE)
 			bool isBack = State().isBack || Sheet().Object().isVirtualBack;
 			// REVERSE flips which side's label is printed, not the layout.
-			if (isVert)
+			if (isReverse)
 			{
 				isBack = !isBack;
 			}
@@ -307,14 +306,14 @@ namespace Founder.Brabetra.Impo
 
 			float Draw_Len = Bag.GetFloat(PropName.WIDTH2);	//WIDTH2
 			float Sig_Width;
-			float Sig_Htiget;
+			float Sig_Height;
 
 			float _offset;
 			int cnt = Bag.GetInt(PropName.HIDENCTRL);	//HIDECTRL
 			int mod = 1;
 
 			Sig_Width = Bag.GetFloat(PropName.WIDTH);
-			Sig_Htiget = Bag.GetFloat(PropName.HEIGHT);
+			Sig_Height = Bag.GetFloat(PropName.HEIGHT);
 
 			bool bBW;
 			if (Bag.GetStyle(PropName.STYLE) == Style.Negative)
@@ -331,20 +330,20 @@ namespace Founder.Brabetra.Impo
 			// spine direction uniformly.
 			if (Bag.GetBool(PropName.VERT))
 			{
-				Sig_Width += Sig_Htiget;
-				Sig_Htiget = Sig_Width - Sig_Htiget;
-				Sig_Width -= Sig_Htiget;
+				Sig_Width += Sig_Height;
+				Sig_Height = Sig_Width - Sig_Height;
+				Sig_Width -= Sig_Height;
 				Big_Side = Sig_Width;
 			}
 			else
 			{
-				Big_Side = Sig_Htiget;
+				Big_Side = Sig_Height;
 			}
 
 			// Draw length is at least one block, so the step count below is never zero.
-			if (Draw_Len < Sig_Htiget)
+			if (Draw_Len < Sig_Height)
 			{
-				Draw_Len = Sig_Htiget;
+				Draw_Len = Sig_Height;
 			}
 
 			if (Draw_Len < Sig_Width)
@@ -505,7 +504,7 @@ namespace Founder.Brabetra.Impo
 	        }
             else
             {
-				g.FillRc(Offset, Sig_Width, Sig_Htiget);
+				g.FillRc(Offset, Sig_Width, Sig_Height);
 				if (!bBW)
 				{
 					if (color == 0)
@@ -516,7 +515,7 @@ namespace Founder.Brabetra.Impo
 					{
 						g.SetPenCMYK(ColorBuf[0], ColorBuf[1], ColorBuf[2], ColorBuf[3]);
 					}
-					g.DrawRc(Offset, Sig_Width, Sig_Htiget);
+					g.DrawRc(Offset, Sig_Width, Sig_Height);
 				}
 	        }
 
@@ -525,7 +524,7 @@ namespace Founder.Brabetra.Impo
 			// Date squares start just past the block along the spine.
 			if (!Bag.GetBool(PropName.VERT))
 			{
-				Offset1.Y = Offset1.Y + Sig_Htiget;
+				Offset1.Y = Offset1.Y + Sig_Height;
 			}
 			else
 			{
@@ -597,7 +596,7 @@ namespace Founder.Brabetra.Impo
 						}
 						else
 						{
-							pt.Y -= Sig_Htiget;
+							pt.Y -= Sig_Height;
 							pt.Y -= nMargin + nSquareLen;
 							g.FillRc(pt, Sig_Width, nSquareLen);
 							if (!bBW)
@@ -617,27 +616,20 @@ namespace Founder.Brabetra.Impo
 		    }
 
 
-			float[] _cross = new float[] {Offset.X, Offset.Y, Offset.X + Sig_Width, Offset.Y + Sig_Htiget};
-
 			float nSize;
 			float dy;
-			var _matrx = new Matrix();
 			// Centres a square cell on the block's longer side for the number.
-			if (Sig_Width > Sig_Htiget)
+			if (Sig_Width > Sig_Height)
 			{
-				dy = (Sig_Width - Sig_Htiget) / 2f;
-				nSize = Sig_Htiget;
+				dy = (Sig_Width - Sig_Height) / 2f;
+				nSize = Sig_Height;
 				Offset.X += dy;
-				_cross[0] += dy;
-				_cross[2] -= dy;
 			}
 			else
 			{
-				dy = (Sig_Htiget - Sig_Width) / 2f;
+				dy = (Sig_Height - Sig_Width) / 2f;
 				nSize = Sig_Width;
 				Offset.Y += dy;
-				_cross[1] += dy;
-				_cross[3] -= dy;
 			}
 
 			float nCellW = nSize;
@@ -678,7 +670,7 @@ namespace Founder.Brabetra.Impo
 					g.SetBrushCMYK(ColorBuf[0], ColorBuf[1], ColorBuf[2], ColorBuf[3]);
 				}
 			}
-			g.DrawTxt(new RectangleF(Offset.X, Offset.Y, nSize, nSize), nCellW * (float)1.2, szIndex, true, true);
+			g.DrawTxt(new RectangleF(Offset.X, Offset.Y, nSize, nSize), nCellW * 1.2f, szIndex, true, true);
 
 			string strJobName = Bag.GetStr(PropName.JOBNAME2);
 			strTmp += strJobName;
@@ -700,19 +692,19 @@ namespace Founder.Brabetra.Impo
 				}
 			}
 
-			int mm = strTmp.Length;
+			int nChars = strTmp.Length;
 			if (!Bag.GetBool(PropName.VERT))
 			{
 				// Horizontal marks run the label vertically, with room set aside per character at
 				// 24/25 of the block width.
 				g.DrawVertTxt(
 					new RectangleF(Offset1.X, Offset1.Y, Sig_Width,
-						Sig_Width * mm * 24f / 25.0f), Sig_Width,
+						Sig_Width * nChars * 24f / 25.0f), Sig_Width,
 					strTmp, true);
 			}
 			else
 			{
-				g.DrawTxt(new RectangleF(Offset1.X, Offset1.Y, Draw_Len - Sig_Width, Sig_Htiget), Sig_Htiget, strTmp, false, true);
+				g.DrawTxt(new RectangleF(Offset1.X, Offset1.Y, Draw_Len - Sig_Width, Sig_Height), Sig_Height, strTmp, false, true);
 			}
 		}
 	}
