@@ -13,59 +13,59 @@ namespace Founder.Brabetra.Impo
             }
 
             num = num % 1000;
-            int uiKilo = (int)num / 100; num = num % 100;
-            int uiHundred = (int)num / 10;//取出十位上的数
-            int uiDecade = (int)num % 10;//取出个位上的数
+            int uiHundreds = (int)num / 100; num = num % 100;
+            int uiTens = (int)num / 10;//取出十位上的数
+            int uiUnits = (int)num % 10;//取出个位上的数
             int nPos = 0;
             // With a hundreds digit, every digit is written one by one, and zero tens or units
             // become the full-width '０' instead of 零. For example, 305 gives 三０五 and 120 gives
             // 一二０.
-            if (uiKilo != 0)
+            if (uiHundreds != 0)
             {//当百位上有数
-                lpszChinese[nPos] = szChinese[uiKilo]; nPos++;
-                if (uiHundred == 0)
+                lpszChinese[nPos] = szChinese[uiHundreds]; nPos++;
+                if (uiTens == 0)
                 {
                     lpszChinese[nPos] = '０'; nPos++;
                 }
                 else
                 { //十位上不为0把该数放入十位上 
-                    lpszChinese[nPos] = szChinese[uiHundred]; nPos++;
+                    lpszChinese[nPos] = szChinese[uiTens]; nPos++;
                 }
-                if (uiDecade == 0)
+                if (uiUnits == 0)
                 {
                     lpszChinese[nPos] = '０'; nPos++;
                 }
                 else
                 { //个位上不为0把该数放入个位上
-                    lpszChinese[nPos] = szChinese[uiDecade]; nPos++;
+                    lpszChinese[nPos] = szChinese[uiUnits]; nPos++;
                 }
 
                 lpszChinese[nPos] = '\0';
                 return;
             }
-            if (uiHundred == 0)
+            if (uiTens == 0)
             { //十位为0
-                if (uiKilo != 0 && uiDecade != 0)
+                if (uiHundreds != 0 && uiUnits != 0)
                 {
                     lpszChinese[nPos] = '零'; nPos++;
                 }
             }
-            else if (uiHundred == 1 && uiKilo == 0)
+            else if (uiTens == 1 && uiHundreds == 0)
             { //否则若十位上为1
                 lpszChinese[nPos] = '十'; nPos++;
             }
             else
             {
-                lpszChinese[nPos] = szChinese[uiHundred]; nPos++;
+                lpszChinese[nPos] = szChinese[uiTens]; nPos++;
                 lpszChinese[nPos] = '十'; nPos++;
                 //否则把十位上的数转化为对应的中文字符放入缓冲区
             }
 
-            if (uiDecade != 0)
+            if (uiUnits != 0)
             {  //个位上不为0，则把该数放入个位上
-                lpszChinese[nPos] = szChinese[uiDecade]; nPos++;
+                lpszChinese[nPos] = szChinese[uiUnits]; nPos++;
             }
-            else if (uiKilo == 0 && uiHundred == 0)
+            else if (uiHundreds == 0 && uiTens == 0)
             {
                 lpszChinese[nPos] = '零'; nPos++;
             }
