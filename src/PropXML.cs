@@ -158,7 +158,7 @@ namespace Founder.Brabetra.Impo
                     {
                         // A Part without Name is looked up by idref from the grandparent. When
                         // neither gives a name, PART defaults to A1.
-                        XNode tmp = SearchGutter(node.Parent.Parent, child.Attribute("idref").Value.ToString());
+                        XNode tmp = SearchGutter(node.Parent.Parent, child.Attribute("idref").Value);
                         XElement tmpE = (XElement)tmp;
                         if (tmpE != null)
                             att = tmpE.Attribute("Name");
@@ -341,13 +341,13 @@ namespace Founder.Brabetra.Impo
         {
             XElement root = (XElement)node;
 
-            XNode guato;
+            XNode gutter;
             if (root.Attribute("idref") != null)
             {
-                guato = SearchGutter(node.Parent.Parent, root.Attribute("idref").Value.ToString());
-                LoadXML(guato, prop);
-                LoadChildrenAttributes(guato, prop);
-                return guato;
+                gutter = SearchGutter(node.Parent.Parent, root.Attribute("idref").Value);
+                LoadXML(gutter, prop);
+                LoadChildrenAttributes(gutter, prop);
+                return gutter;
             }
 
             LoadXML(node, prop);
