@@ -39,7 +39,7 @@ namespace Founder.Brabetra.Impo
 		
 		private void LoadChildren( XNode root )
  		{
-			XElement GroupNode = (( XElement ) root).Element( ( XName ) "GroupElements" ) ;
+			XElement GroupNode = (( XElement ) root).Element( "GroupElements" ) ;
 			if ( GroupNode != null )
 			{
 				// With N row gutters the grid has N-1 rows (see Rows), so a template needs at
@@ -49,7 +49,7 @@ namespace Founder.Brabetra.Impo
 				LoadPages( GroupNode, FPage );
 			}
 
-			XElement ChildNode = ( ( XElement ) root ).Element( ( XName ) "ChildElements" ) ;
+			XElement ChildNode = ( ( XElement ) root ).Element( "ChildElements" ) ;
 			if ( ChildNode != null )
 			{
 				foreach( XElement node in ChildNode.Elements() )
@@ -76,10 +76,10 @@ namespace Founder.Brabetra.Impo
 		void LoadPages(XNode node, List<TPlaceObj> v)
 		{
 			var i = 0;
- 			foreach( XElement node1 in (( XElement ) node ).Elements( ( XName ) "Page" ) )
+ 			foreach( XElement pageNode in (( XElement ) node ).Elements( "Page" ) )
  			{
  				var item = new TImpoPage( this, i++);
- 				item.Load( node1 ) ;
+ 				item.Load( pageNode ) ;
  				v.Add( item ) ;
  			}
 		}
@@ -161,14 +161,14 @@ namespace Founder.Brabetra.Impo
 			foreach( var item in FGutterH)
 			{
 				IPropBag v = item.Bag;
-				float x = ( float ) v.GetFloat(PropName.OffsetY);
+				float x = v.GetFloat(PropName.OffsetY);
 				x+= item.GutterIndex * Size.Height;
 				v.SetFloat(PropName.OffsetY,x);
 			}
 			foreach( var item in FGutterV )
 			{
 				IPropBag v = item.Bag ;
-				float x = ( float ) v.GetFloat(PropName.OffsetX);
+				float x = v.GetFloat(PropName.OffsetX);
 				x += item.GutterIndex * Size.Width  ;
 				v.SetFloat( PropName.OffsetX ,x);
 			}
@@ -186,8 +186,8 @@ namespace Founder.Brabetra.Impo
 				{
 					IPropBag bag = item.Bag ;
 					var anchorPoint = bag.GetAnchorPoint( PropName.ReferencePoint );
-					var rows = ( int ) bag.GetInt( PropName.V );
-					var cols = ( int ) bag.GetInt( PropName.H );
+					var rows = bag.GetInt( PropName.V );
+					var cols = bag.GetInt( PropName.H );
 					float x = bag.GetFloat( PropName.X );
 					float y = bag.GetFloat( PropName.Y );
 					var Size = MinusSize ;
@@ -303,8 +303,7 @@ namespace Founder.Brabetra.Impo
 
 		public IPage GetPage(int Inx)
 		{
-			var v = ( IPage ) FPage[Inx];
-			return v;
+			return ( IPage ) FPage[Inx];
 		}
 		
 		public int GetPageCount()
@@ -347,7 +346,7 @@ namespace Founder.Brabetra.Impo
 		override
 		public float Rotation()
 		{
-			return (float) Bag.GetRotation( PropName.Rotation );
+			return Bag.GetRotation( PropName.Rotation );
 		}
 		
 		override
@@ -362,8 +361,8 @@ namespace Founder.Brabetra.Impo
 		override
 		public void Offset(out float x , out float y)
 		{
-			x = (float) Bag.GetFloat( PropName.X ) ;
-			y = (float) Bag.GetFloat( PropName.Y ) ;
+			x = Bag.GetFloat( PropName.X ) ;
+			y = Bag.GetFloat( PropName.Y ) ;
 			ConvertLocal.Offset( Bag.GetAnchorPoint( PropName.ReferencePoint),
 			                    Bag.GetAnchorPoint( PropName.AnchorPoint),
 			                    Parent().LocalBox(),
@@ -373,7 +372,7 @@ namespace Founder.Brabetra.Impo
 	
 		public SizeF PaperSize()
 		{
-			return new SizeF((float)( ( TSheet ) Sheet() ).Bag.GetFloat( PropName.Width ) , ( float ) ( ( TSheet ) Sheet() ).Bag.GetFloat( PropName.Height ) );
+			return new SizeF(( ( TSheet ) Sheet() ).Bag.GetFloat( PropName.Width ) , ( ( TSheet ) Sheet() ).Bag.GetFloat( PropName.Height ) );
 		}
 
 		override
@@ -400,9 +399,8 @@ namespace Founder.Brabetra.Impo
 		{
 			get
 			{
-				SizeF PaperSize = new SizeF((float)Bag.GetFloat(PropName.PartWidth), (float)Bag.GetFloat(PropName.PartHeight));
-				var size =RealPageSize - PaperSize;
-				return size;
+				SizeF partSize = new SizeF(Bag.GetFloat(PropName.PartWidth), Bag.GetFloat(PropName.PartHeight));
+				return RealPageSize - partSize;
 			}
 		}
 		
@@ -423,25 +421,24 @@ namespace Founder.Brabetra.Impo
 		/// </summary>
 		public float MapGutter( bool Horz , int Num)
 		{
-			float v1;
-			float v2;
+			float pageWidth;
+			float pageHeight;
 			float ret;
-			List<TGutter> FGutter = new List<TGutter>();
+			List<TGutter> FGutter;
 			if( ! IsAdjustByRealPage ) {
-				v1 = ( float ) Bag.GetFloat( PropName.PartWidth ) ;
-				v2 = ( float ) Bag.GetFloat( PropName.PartHeight ) ;
+				pageWidth = Bag.GetFloat( PropName.PartWidth ) ;
+				pageHeight = Bag.GetFloat( PropName.PartHeight ) ;
 			} else {
-				var size = RealPageSize;
-				v1 = size.Width;
-				v2 = RealPageSize.Height;
+				pageWidth = RealPageSize.Width;
+				pageHeight = RealPageSize.Height;
 			}
 			
 			if ( Horz )
 			{
-				ret = Num * v2;
+				ret = Num * pageHeight;
 				FGutter = FGutterH;
 			} else {
-				ret = Num * v1;
+				ret = Num * pageWidth;
 				FGutter = FGutterV;
 			}
 		
