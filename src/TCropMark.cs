@@ -60,19 +60,17 @@ namespace Founder.Brabetra.Impo
 		override
 		public RectangleF LocalBox()
 		{
-			float[] Box =new float[4];
 			float Width = 0;
 			float Height = 0;
 
 			// Example: an offset of 8.5 on a 100 by 200 page gives a box of 108.5 by 208.5 at the
 			// origin.
-			float D = (float) Bag.GetFloat( PropName.MarkOffset ) ;
+			float D = Bag.GetFloat( PropName.MarkOffset ) ;
 			Width = Height = D ;
-			Width += ( float ) Bag.GetFloat( PropName.PageWidth ) ;
-			Height += ( float ) Bag.GetFloat( PropName.PageHeight ) ;
+			Width += Bag.GetFloat( PropName.PageWidth ) ;
+			Height += Bag.GetFloat( PropName.PageHeight ) ;
 
-			Box[0] = Box[1] = 0;
-			return new RectangleF( Box[0], Box[1], Width, Height);
+			return new RectangleF( 0, 0, Width, Height);
 		}
 		
 		override
@@ -80,7 +78,7 @@ namespace Founder.Brabetra.Impo
 		{
 			get
 			{
-				return ( bool ) Bag.GetBool( PropName.Visible ) && base.Visible;
+				return Bag.GetBool( PropName.Visible ) && base.Visible;
 			}
 		}
 
@@ -103,7 +101,7 @@ namespace Founder.Brabetra.Impo
 					}
 				}
 				ConvertLocal.LocalRect(LocalRect,val) ;
-				d = (float) Bag.GetFloat( PropName.MarkOffset );
+				d = Bag.GetFloat( PropName.MarkOffset );
 
 				xx[0] = val[0] ;
 				hh[0] = val[1] ;

@@ -35,7 +35,7 @@ namespace Founder.Brabetra.Impo
 		override
 		public RectangleF LocalBox()
 		{
-			float size = ( float ) Bag.GetFloat( PropName.CrossSize ) ;
+			float size = Bag.GetFloat( PropName.CrossSize ) ;
 			return new RectangleF( 0, 0, size, size);
 		}
 		
