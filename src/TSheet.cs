@@ -176,7 +176,7 @@ namespace Founder.Brabetra.Impo
         /// </summary>
         private TPlaceObj TObjCreator(PlaceObjType Type, ILocalSite parent)
         {
-            switch ((PlaceObjType)Type)
+            switch (Type)
             {
                 case PlaceObjType.TKPlaceFreePage: return new TFreePage(this);
                 default:
@@ -205,32 +205,32 @@ namespace Founder.Brabetra.Impo
                                         return new TSigMark(parent, Type);
                                     }
                                     else
-                                        if ((PlaceObjType)Type == PlaceObjType.TKPlaceCenterMark)
+                                        if (Type == PlaceObjType.TKPlaceCenterMark)
                                         {
                                             return new TCenterMark(parent, Type);
                                         }
                                         else
-                                            if ((PlaceObjType)Type == PlaceObjType.TKPlaceGuideLine)
+                                            if (Type == PlaceObjType.TKPlaceGuideLine)
                                             {
                                                 return new TGuideLine(parent, Type);
                                             }
                                             else
-                                                if ((PlaceObjType)Type == PlaceObjType.TkPlaceCustomMark)
+                                                if (Type == PlaceObjType.TkPlaceCustomMark)
                                                 {
                                                     return new TCustomMark(parent, Type);
                                                 }
                                                 else
-                                                    if ((PlaceObjType)Type == PlaceObjType.TKPlaceCentralMark)
+                                                    if (Type == PlaceObjType.TKPlaceCentralMark)
                                                     {
                                                         return new TCentralMark(parent, Type);
                                                     }
                                                     else
-                                                        if ((PlaceObjType)Type == PlaceObjType.TkPlaceFoldThree)
+                                                        if (Type == PlaceObjType.TkPlaceFoldThree)
                                                         {
                                                             return new TFoldThreeMark(parent, Type);
                                                         }
                                                         else
-                                                            if ((PlaceObjType)Type == PlaceObjType.TkPlaceFoldSingle)
+                                                            if (Type == PlaceObjType.TkPlaceFoldSingle)
                                                             {
                                                                 return new TFoldSingleMark(parent, Type);
                                                             }
@@ -287,8 +287,7 @@ namespace Founder.Brabetra.Impo
             // plate height 1000, sheet height 400, y 100 gives y = 1000 - 400 - 100 = 500.
             if (WorkStyle == WorkStyle.RollWorkTumble && this.isBack())
             {
-                float yy = PlateSize().Height - LocalBox().Height - (float)y;
-                y = yy;
+                y = PlateSize().Height - LocalBox().Height - y;
             }
         }
 
@@ -359,22 +358,16 @@ namespace Founder.Brabetra.Impo
         /// </summary>
         public override RectangleF LocalBox()
         {
-            float[] Box = new float[4];
-            Box[0] = Box[1] = 0;
             float w, h;
             SheetSize(out w, out h);
-            Box[2] = w; Box[3] = h;
-            return new RectangleF(Box[0],Box[1],Box[2],Box[3]);
+            return new RectangleF(0, 0, w, h);
         }
 
         public RectangleF BBox
         {
             get
             {
-                float[] _Box = new float[4];
-                _Box[0] = _Box[1] = 0;
-                _Box[2] = PlateSize().Width; _Box[3] = PlateSize().Height;
-                return new RectangleF(_Box[0],_Box[1],_Box[2],_Box[3]);
+                return new RectangleF(0, 0, PlateSize().Width, PlateSize().Height);
             }
         }
         #endregion
@@ -580,8 +573,7 @@ namespace Founder.Brabetra.Impo
 
         public IImpose ImposeAt(int Inx)
         {
-            IImpose j = FImp[Inx];
-            return j;
+            return FImp[Inx];
         }
 
         private int GetPageCount()
@@ -596,13 +588,12 @@ namespace Founder.Brabetra.Impo
         {
             get
             {
-                int j = 0;
+                int count = 0;
                 for (int k = 0; k < FImp.Count; k++)
                 {
-                    IImpose i = FImp[k];
-                    j = j + i.PageCount;
+                    count = count + FImp[k].PageCount;
                 }
-                return j;
+                return count;
             }
         }
 
@@ -616,12 +607,11 @@ namespace Founder.Brabetra.Impo
             int s = 0;
             for (int k = 0; k < FImp.Count; k++)
             {
-                IImpose j = FImp[k];
-                s = s + j.PageCount;
+                IImpose impose = FImp[k];
+                s = s + impose.PageCount;
                 if (Inx < s)
                 {
-                    IPage p = j.GetPage(Inx - s + j.PageCount);
-                    return p;
+                    return impose.GetPage(Inx - s + impose.PageCount);
                 }
             }
             return null;
