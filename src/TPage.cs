@@ -90,7 +90,7 @@ namespace Founder.Brabetra.Impo
                 // attribute throws here.
                 foreach (XElement eChild in eContain.Elements("CropMark"))
                 {
-                    strVal = eChild.Attribute("Enabled").Value.ToString();
+                    strVal = eChild.Attribute("Enabled").Value;
                     if (strVal == "true")
                     {
                         o = new TCropMark(this, PlaceObjType.TKPlaceCropMark);
@@ -102,7 +102,7 @@ namespace Founder.Brabetra.Impo
                 // after all outer ones.
                 foreach (XElement eChild in eContain.Elements("InnerCropMark"))
                 {
-                    strVal = eChild.Attribute("Enabled").Value.ToString();
+                    strVal = eChild.Attribute("Enabled").Value;
                     if (strVal == "true")
                     {
                         o = new TCropMark(this, PlaceObjType.TKPlaceCropMark);
@@ -154,7 +154,7 @@ namespace Founder.Brabetra.Impo
         /// </summary>
         private TPlaceObj TObjCreator(PlaceObjType Type)
         {
-            switch ((PlaceObjType)Type)
+            switch (Type)
             {
                 default:
                     if (PlaceObjTypeExtension.IsRegisterMark(Type))
@@ -182,27 +182,27 @@ namespace Founder.Brabetra.Impo
                                         return new TSigMark(this, Type);
                                     }
                                     else
-                                        if ((PlaceObjType)Type == PlaceObjType.TkPlaceCustomMark)
+                                        if (Type == PlaceObjType.TkPlaceCustomMark)
                                         {
                                             return new TCustomMark(this, Type);
                                         }
                                         else
-                                            if ((PlaceObjType)Type == PlaceObjType.TKPlaceCentralMark)
+                                            if (Type == PlaceObjType.TKPlaceCentralMark)
                                             {
                                                 return new TCentralMark(this, Type);
                                             }
                                             else
-                                                if ((PlaceObjType)Type == PlaceObjType.TkPlaceFoldThree)
+                                                if (Type == PlaceObjType.TkPlaceFoldThree)
                                                 {
                                                     return new TFoldThreeMark(this, Type);
                                                 }
                                                 else
-                                                    if ((PlaceObjType)Type == PlaceObjType.TkPlaceFoldSingle)
+                                                    if (Type == PlaceObjType.TkPlaceFoldSingle)
                                                     {
                                                         return new TFoldSingleMark(this, Type);
                                                     }
                                                     else
-                                                        if ((PlaceObjType)Type == PlaceObjType.TKPlaceCross)
+                                                        if (Type == PlaceObjType.TKPlaceCross)
                                                         {
                                                             return new TFoldCross(this, Type);
                                                         }
@@ -232,25 +232,19 @@ namespace Founder.Brabetra.Impo
         {
             // PageNo() is 0-based; the shown number is 1-based.
             int iPageNo = PageNo() + 1;
-            float w, h;
-            float[] Box = new float[4];
-            RectangleF rectF1 = State().PageBBox(this);
-            Box[0] = rectF1.X;
-            Box[1] = rectF1.Y;
-            Box[2] = rectF1.Width;
-            Box[3] = rectF1.Height;
-            w = Box[2]; h = Box[3];
-            g.SetPenWidth((float)0.28);
-            g.SetPenColor((float)1);
+            RectangleF pageBox = State().PageBBox(this);
+            float w = pageBox.Width, h = pageBox.Height;
+            g.SetPenWidth(0.28f);
+            g.SetPenColor(1);
             g.SetBrushColor(0.6F);
 
             PointF[] Pts = new PointF[6];
             Pts[0].X = 0; Pts[0].Y = 0;
             Pts[1].X = 0; Pts[1].Y = h;
-            Pts[2].X = w * 9 / (float)10; Pts[2].Y = h;
-            Pts[3].X = w; Pts[3].Y = h * 9 / (float)10;
+            Pts[2].X = w * 9 / 10f; Pts[2].Y = h;
+            Pts[3].X = w; Pts[3].Y = h * 9 / 10f;
             Pts[4].X = w; Pts[4].Y = 0;
-            Pts[5].X = w * 9 / (float)10; Pts[5].Y = h * 9 / (float)10;
+            Pts[5].X = w * 9 / 10f; Pts[5].Y = h * 9 / 10f;
             g.DrawLine(Pts[0], Pts[1]);
             g.DrawLine(Pts[1], Pts[2]);
             g.DrawLine(Pts[2], Pts[3]);
@@ -261,12 +255,12 @@ namespace Founder.Brabetra.Impo
 
             PointF Pt = new PointF();
             // The filled bar starts at 20% of width and 80% of height and is 60% wide and 5% high.
-            Pt.X = w * 2 / (float)10; Pt.Y = h * 8 / (float)10;
+            Pt.X = w * 2 / 10f; Pt.Y = h * 8 / 10f;
             g.FillRc(Pt, w * 3 / 5, h / 20);
-            g.SetBrushColor((float)1);
+            g.SetBrushColor(1);
 
             PointF Pt1 = new PointF();
-            Pt1.X = w / 2; Pt1.Y = h * 2 / (float)5;
+            Pt1.X = w / 2; Pt1.Y = h * 2 / 5f;
             String Str1 = iPageNo.ToString();
 
             // The text origin is the page centre x minus a fixed 50 units, at 40% of height. This
