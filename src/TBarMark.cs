@@ -69,26 +69,27 @@ namespace Founder.Brabetra.Impo
             var vWorkStyle = FSheet.GetWorkStyle();
             bool isBackSignature = FSheet.isBack() || FSheet.isVirtualBack;
             if (vWorkStyle == WorkStyle.WORK_ZONEPERFECT && isBackSignature)
-            {                ILocalSpace space = this;
+            {
+                ILocalSpace space = this;
                 Matrix matrix = new Matrix();
-                Matrix matrix2 = new Matrix();
+                Matrix mtOrnament = new Matrix();
                 do
                 {
-                    Matrix matrix4 = new Matrix();
-                    space.CoreMatrix(matrix4);
+                    Matrix mtCore = new Matrix();
+                    space.CoreMatrix(mtCore);
                     // Appending each parent's matrix applies the child's transform first and then
                     // the outer spaces, walking up to the root.
-                    matrix.Multiply(matrix4, MatrixOrder.Append);
-                    matrix4.Dispose();
+                    matrix.Multiply(mtCore, MatrixOrder.Append);
+                    mtCore.Dispose();
                     space = space.Parent();
                 }
                 while (space != null);
 
-                this.Ornament(matrix2, rule);
-                matrix.Multiply(matrix2);
+                this.Ornament(mtOrnament, rule);
+                matrix.Multiply(mtOrnament);
                 mt.Multiply(matrix);
                 matrix.Dispose();
-                matrix2.Dispose();
+                mtOrnament.Dispose();
             }
             else
             {
@@ -263,10 +264,10 @@ namespace Founder.Brabetra.Impo
             {
                 uint y = (uint)(i % 11);
                 // Gray step y (0 to 10) is y/10 of the configured color, from 0% up to 100%.
-                var c = color[0] * (float)y / 10.0f;
-                var m = color[1] * (float)y / 10.0f;
-                var yl = color[2] * (float)y / 10.0f;
-                var k = color[3] * (float)y / 10.0f;
+                var c = color[0] * y / 10.0f;
+                var m = color[1] * y / 10.0f;
+                var yl = color[2] * y / 10.0f;
+                var k = color[3] * y / 10.0f;
 
                 g.SetBrushCMYK(c, m, yl, k);	// 色块设置         
                 g.FillRc(ptOrg, bw, bh);        // 填充
@@ -283,10 +284,10 @@ namespace Founder.Brabetra.Impo
         public bool DrawCMYKBarCom(IGenerateAgent g)
         {
             // 是否预留专色块
-            bool bPreview = PropAccessExtension.GetBool(Bag, PropName.PROP_TOKEN);
+            bool bReserveSpot = PropAccessExtension.GetBool(Bag, PropName.PROP_TOKEN);
 
             // 通过该开关控制色条是否显示两排
-            bool attha = PropAccessExtension.GetBool(Bag, PropName.PROP_LONG);
+            bool doubleRow = PropAccessExtension.GetBool(Bag, PropName.PROP_LONG);
 
             // 按有效长度绘制时,专色块超出长度即截断
             bool bMainMarked = PropAccessExtension.GetBool(Bag, PropName.PROP_AUTO);
@@ -341,10 +342,10 @@ namespace Founder.Brabetra.Impo
             // 专色预留
             this.SpotNum = 0;
 
-            if (bPreview)
+            if (bReserveSpot)
             {
                 this.SpotNum = g.SpotNames().Count();
-                this.SpotNum = this.SpotNum * (!attha ? 1 : 2);
+                this.SpotNum = this.SpotNum * (!doubleRow ? 1 : 2);
                 if (isBack && !bMainMarked)
                 {
                     // On the back of a sheet drawn at its natural length, the start moves left by
@@ -361,7 +362,7 @@ namespace Founder.Brabetra.Impo
             // One repeat unit is the solid KCMY patches, then the solid/50% pairs (double row) or
             // a second solid run (single row), then the spot slots. For example, 4 inks with a
             // double row and 1 spot slot gives 4*3+1 = 13.
-            var unitCnt = realNum * (!attha ? 2 : 3) + this.SpotNum;
+            var unitCnt = realNum * (!doubleRow ? 2 : 3) + this.SpotNum;
             for (int i = 0; i < barCount; i++)
             {
                 var v = i % unitCnt;
@@ -376,7 +377,7 @@ namespace Founder.Brabetra.Impo
                         kbarKey = opn.Key;
                     }
                     // 双排时实地与50%网点交替
-                    else if (attha)
+                    else if (doubleRow)
                     {
                         var t = v - legacyKCMYCnt;
                         if (t % 2 == 0)
@@ -431,7 +432,7 @@ namespace Founder.Brabetra.Impo
                         {
                             break;
                         }
-                        if (attha) {
+                        if (doubleRow) {
                             g.SetBrushSpot(sp, 0.5f);
                             g.FillRc(loc, barWidth, barHeight);
                             loc.X = loc.X + barWidth;
