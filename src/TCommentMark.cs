@@ -125,13 +125,7 @@ namespace Founder.Brabetra.Impo
         /// </summary>
         public override RectangleF LocalBox()
         {
-            float[] bbox = new float[4];
-            bbox[0] = bbox[1] = 0.0f;
-
-            bbox[2] = Bag.GetFloat(PropName.Width);
-            bbox[3] = Bag.GetFloat(PropName.Height);
-
-            return new RectangleF(bbox[0], bbox[1], bbox[2], bbox[3]);
+            return new RectangleF(0.0f, 0.0f, Bag.GetFloat(PropName.Width), Bag.GetFloat(PropName.Height));
         }
 
         /// <summary>
@@ -211,9 +205,7 @@ namespace Founder.Brabetra.Impo
             strTxt = strTxt.Replace("($SHEET_ID)", str);
             
             
-            string layerName = FSheet.SheetName;
-            var sheetName = layerName;
-            strTxt = strTxt.Replace("($SHEET_NAME)", sheetName);
+            strTxt = strTxt.Replace("($SHEET_NAME)", FSheet.SheetName);
 
             #region 版面类型
             // The sheet counts as a back side when the state is back or the sheet object is a
@@ -344,15 +336,15 @@ namespace Founder.Brabetra.Impo
             /// 4.1支持联合水印或单独水印
             bool bTxtCanBeBack = FSheet.isDrawBackTxt();
             bool bIsRevert = Bag.GetBool(PropName.IsRevert);
-            bool bIsBlackToWater = false;
+            bool bHasColorName = false;
             // Any occurrence of the token switches to the colour name layout; the token itself is
             // removed before drawing.
             int indexOfCN = strTxt.IndexOf("($COLORNAME)");//文字块中是否包含色块名内容。模糊逻辑
             if (indexOfCN >= 0) 
             {
-                bIsBlackToWater = true;
+                bHasColorName = true;
             }
-            if (bIsBlackToWater)
+            if (bHasColorName)
             {
                 float[,] cmyk = new float[,] {
                     { 0.0f, 0.0f, 0.0f, 1.0f }, //black
@@ -417,10 +409,10 @@ namespace Founder.Brabetra.Impo
                 }
                 // Only the first four rows of cmyk/strColor (Black, Cyan, Magenta, Yellow) are
                 // drawn; the orange, green and blue rows are never used.
-                int plateID = 4;//目前固定显示四个色块名
+                int plateCount = 4;//目前固定显示四个色块名
                 bool bWork = false;
 
-                for (int nColorIter = 0; nColorIter < plateID; nColorIter++)//画指定的四个色块的文字
+                for (int nColorIter = 0; nColorIter < plateCount; nColorIter++)//画指定的四个色块的文字
                 {
                     if (nColorIter < 4)
                     {
