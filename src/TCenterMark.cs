@@ -33,7 +33,6 @@ namespace Founder.Brabetra.Impo
             WorkStyle nSheetMode = FSheet.GetWorkStyle();
             bool bIsBack = FSheet.isBack() || FSheet.isVirtualBack;
             RectangleF outBox;
-            outBox = new RectangleF();
             if (nSheetMode == WorkStyle.Tilling)
             {
                 if (bIsBack)
@@ -88,17 +87,9 @@ namespace Founder.Brabetra.Impo
         public override RectangleF LocalBox()
         {
             float w, h;
-            float[] bbox = new float[4];
 
-            // The mark is a square of 1.5 × RadiusY. Example: the default of 15 gives 22.5. The
-            // centred bbox array is computed but the returned rectangle starts at 0,0.
+            // The mark is a square of 1.5 × RadiusY. Example: the default of 15 gives 22.5.
             w = h = Bag.GetFloat(PropName.RadiusY) * 1.5f;
-
-            bbox[0] = -w / 2.0f;
-            bbox[1] = -h / 2.0f;
-
-            bbox[2] = w / 2.0f;
-            bbox[3] = h / 2.0f;
 
             return new RectangleF(0f, 0f, w, h);
         }
@@ -114,9 +105,9 @@ namespace Founder.Brabetra.Impo
             }
             g.SetPenColor(1.0f);  //黑色
 
-            float lineWidth = Bag.GetFloat(PropName.LineLength);
+            float lineLength = Bag.GetFloat(PropName.LineLength);
 
-            if (lineWidth == 0.0f)
+            if (lineLength == 0.0f)
             {
                 return;
             }
