@@ -37,13 +37,7 @@ namespace Founder.Brabetra.Impo
 
         public override RectangleF LocalBox()
         {
-            float[] bbox = new float[4];
-            bbox[0] = bbox[1] = 0.0f;
-
-            bbox[2] = Bag.GetFloat(PropName.Width);
-            bbox[3] = Bag.GetFloat(PropName.Height);
-
-            return new RectangleF(bbox[0], bbox[1], bbox[2], bbox[3]);
+            return new RectangleF(0.0f, 0.0f, Bag.GetFloat(PropName.Width), Bag.GetFloat(PropName.Height));
         }
 
         
@@ -55,7 +49,7 @@ namespace Founder.Brabetra.Impo
         public override void OnDraw(IGenerateAgent g)
         {
             string barCodeID = GetBarCodeID();
-            string textPath = FSheet.Tpl().State.JobLayOutPath;
+            string layoutPath = FSheet.Tpl().State.JobLayOutPath;
 
             BarCodeWrap wrap = new BarCodeWrap(Bag.GetStr(PropName.BarCodeType));
             wrap.Parameter.strText = barCodeID;
@@ -73,7 +67,7 @@ namespace Founder.Brabetra.Impo
 
             // The file name comes from the code value, so two marks with the same code share one
             // file path.
-            string fn = Path.Combine(textPath, barCodeID + ".bmp");
+            string fn = Path.Combine(layoutPath, barCodeID + ".bmp");
 
             // Without an image there is nothing to place.
             if (!wrap.GenerateBarCodeJpg(fn))

@@ -26,16 +26,7 @@ namespace Founder.Brabetra.Impo
         /// </summary>
         public override RectangleF LocalBox()
         {
-            float x, y;
-            float[] bbox = new float[4];
-            x = Bag.GetFloat(PropName.LineWidth);
-            y = Bag.GetFloat(PropName.RadiusX);
-            bbox[0] = 0.0f;
-            bbox[1] = 0.0f;
-            bbox[2] = x;
-            bbox[3] = y;
-
-            return new RectangleF(bbox[0], bbox[1], x, y);
+            return new RectangleF(0.0f, 0.0f, Bag.GetFloat(PropName.LineWidth), Bag.GetFloat(PropName.RadiusX));
         }
 
         public override void Offset(out float x, out float y)
