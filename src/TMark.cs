@@ -130,7 +130,7 @@ namespace Founder.Brabetra.Impo
                 bool ret;
                 // A mark is drawn only if KEEP is set, INVISABLE_FLAG is clear, and the face test
                 // in the base class passes.
-                ret = Bag.GetBool(PropName.KEEP); ;
+                ret = Bag.GetBool(PropName.KEEP);
                 ret = ret && !Bag.GetBool(PropName.INVISABLE_FLAG);
                 return ret && base.Visible;
             }
@@ -198,13 +198,10 @@ namespace Founder.Brabetra.Impo
         /// <returns>局部包围盒</returns>
         public override RectangleF LocalBox()
         {
-            float[] bBox = new float[4];
-            bBox[0] = bBox[1] = 0;
             // The base mark is a square of side LENGTH. With the default LENGTH of 0, the box is
             // empty.
-            bBox[3] = bBox[2] = Bag.GetFloat(PropName.LENGTH);
-            RectangleF rc = new RectangleF(bBox[0], bBox[1], bBox[2], bBox[3]);
-            return rc;
+            float length = Bag.GetFloat(PropName.LENGTH);
+            return new RectangleF(0, 0, length, length);
         }
     }
 }

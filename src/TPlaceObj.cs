@@ -59,11 +59,9 @@ namespace Founder.Brabetra.Impo
         /// <returns>对象的造型矩形</returns>
         public RectangleF Rect()
         {
-            RectangleF re=new RectangleF();
             Matrix matrix = new Matrix();           
-            // The new RectangleF above is overwritten here. Only the local rectangle and the
-            // matrix of the whole parent chain decide the result.
-            re = LocalRect;
+            // Only the local rectangle and the matrix of the whole parent chain decide the result.
+            RectangleF re = LocalRect;
             CalcMatrix(matrix, Rule());
             // Only two corners are transformed. This gives the true bounding box for rotations by
             // multiples of 90 degrees, but it can be too small for other angles.
@@ -77,8 +75,7 @@ namespace Founder.Brabetra.Impo
         /// <returns>局部造型规则接口对象</returns>
         protected ILocalSpaceRule Rule()
         {
-            ILocalSpaceRule rule = Sheet().SpaceRule();
-            return rule;
+            return Sheet().SpaceRule();
         }
         /// <summary>
         /// 获取包含该对象的页面造型接口对象
@@ -96,8 +93,7 @@ namespace Founder.Brabetra.Impo
         {
             // The parent must be an ILocalSite, otherwise this cast throws. TMark can return a
             // TImpose here when the mark is not placed in a sheet.
-            ILocalSite site = (ILocalSite)Parent();
-            return site;
+            return (ILocalSite)Parent();
         }
         public virtual bool Visible
         {
@@ -105,8 +101,7 @@ namespace Founder.Brabetra.Impo
             {
                 // Visible when the current face bit is present in OnFace. For example, BACK
                 // against FronAndBack is visible, while BACK against FRONT is not.
-                bool re = (CurrentFace() & OnFace) != FaceOption.NONE;
-                return re;
+                return (CurrentFace() & OnFace) != FaceOption.NONE;
             }
         }
         private FaceOption CurrentFace()
@@ -127,8 +122,7 @@ namespace Founder.Brabetra.Impo
         /// <returns>页的状态对象</returns>
         public IRunState State()
         {
-            IRunState state = Sheet().State();
-            return state;
+            return Sheet().State();
         }
         public virtual FaceOption OnFace
         {
