@@ -358,11 +358,7 @@ namespace Founder.Brabetra.Impo
         public override System.Drawing.RectangleF LocalBox()
         {
             // The box always sits at the origin; only width and height come from the bag.
-            float[] f = new float[4] { 0, 0, 0, 0 };
-            f[0] = f[1] = 0;
-            f[2] = Bag.GetFloat(PropName.ELEMENT_WIDTH);//W,H
-            f[3] = Bag.GetFloat(PropName.ELEMENT_HEIGH);
-            return new RectangleF(f[0], f[1], f[2], f[3]);
+            return new RectangleF(0, 0, Bag.GetFloat(PropName.ELEMENT_WIDTH), Bag.GetFloat(PropName.ELEMENT_HEIGH));
         }
         #endregion
         //--------end plate IPlaceObj 
@@ -423,39 +419,25 @@ namespace Founder.Brabetra.Impo
         public virtual RectangleF PageBBox(IPage page)
         {
             // Page box at the origin, sized to page.PageSize.
-            float[] f = new float[4] { 0, 0, 0, 0 };
-            f[0] = f[1] = 0;
-            f[2] = page.PageSize.Width;
-            f[3] = page.PageSize.Height;
-            return new RectangleF(f[0], f[1], f[2], f[3]);
+            return new RectangleF(new PointF(0, 0), page.PageSize);
         }
         //b=0使用，未出血 
         public virtual EdgeOption Bleed(IPage page, out RectangleF val)
         {
             // Zero bleed on every edge, reported as EdgeOption.ALL.
-            float[] fVal = new float[4] { 0, 0, 0, 0 };
-            for (int i = 0; i < 4; i++)
-                fVal[i] = 0;
-
-            val = new RectangleF(fVal[0], fVal[1], fVal[2], fVal[3]);
+            val = new RectangleF(0, 0, 0, 0);
             return EdgeOption.ALL;
         }
 
         public virtual PointF PageOffset(IPage page)
         {
-
-            float x = 0.0F;
-            float y = 0.0F;
-            return new PointF(x, y);
+            return new PointF(0, 0);
         }
 
         public virtual RectangleF MarkBBox(IPropBag prop)
         {
             // Every mark gets a fixed 72 by 72 box at the origin, whatever prop holds.
-            float[] f = new float[4] { 0, 0, 0, 0 };
-            f[0] = f[1] = 0;
-            f[2] = f[3] = 72;
-            return new RectangleF(f[0], f[1], f[2], f[3]);
+            return new RectangleF(0, 0, 72, 72);
         }
         #endregion
     }
