@@ -23,12 +23,7 @@ namespace Founder.Brabetra.Impo
         /// </summary>
         public override RectangleF LocalBox()
         {
-            float[] box = new float[4];
-            box[0] = box[1] = 0;
-            box[2] = this.PlateSize.Width;
-            box[3] = this.PlateSize.Height;
-
-            return new RectangleF(box[0], box[1], box[2], box[3]);
+            return new RectangleF(new PointF(0, 0), this.PlateSize);
         }
 
         //父对象总是null
