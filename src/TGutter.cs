@@ -42,8 +42,8 @@ namespace Founder.Brabetra.Impo
         {
           // The gutter properties are read first, and marks are loaded from the node returned by
           // that call.
-          XNode node1=  PropXML.LoadGutterXML(Node, ((PropBag)Bag).FProp);
-          LoadMarks(node1);
+          XNode gutterNode=  PropXML.LoadGutterXML(Node, ((PropBag)Bag).FProp);
+          LoadMarks(gutterNode);
           return true;
         }
         /// <summary>
@@ -90,8 +90,7 @@ namespace Founder.Brabetra.Impo
         }        
         private TPlaceObj TObjCreator(PlaceObjType Type)
         {
-            PlaceObjType type = Type;
-            switch (type)
+            switch (Type)
             {                     
                 //单色靶标类型:
                 case PlaceObjType.ImTarget:
@@ -373,8 +372,7 @@ namespace Founder.Brabetra.Impo
                 Matrix mt = new Matrix();
                 float[] bBox = new float[4];
                 
-                CalcMatrix(mt, Rule())
-                    ;
+                CalcMatrix(mt, Rule());
                 // The local box is mapped through the full transform, and the result is turned
                 // from corners back into an origin and a size.
                 ConvertLocal.LocalBox(LocalBox(), bBox);
