@@ -71,19 +71,18 @@ namespace Founder.Brabetra.Impo
 		public override void CalcMatrix(System.Drawing.Drawing2D.Matrix mt, 
 			ILocalSpaceRule rule)
 		{
-			WorkStyle WorkStyle = FSheet.GetWorkStyle();
+			WorkStyle workStyle = FSheet.GetWorkStyle();
 
 			bool isBack = FSheet.isBack() || FSheet.isVirtualBack;
             // On the back of a Leporello sheet, the world matrix is built from each ancestor's
             // core matrix without their ornaments, with only this mark's ornament applied.
-            if (WorkStyle == WorkStyle.Leporello &&
+            if (workStyle == WorkStyle.Leporello &&
 				isBack == true)
 			{
 				ILocalSpace pthis = this;
 
 				var matrixWorld = new Matrix();
 				var matrixItem = new Matrix();
-				var matrixTmp = new Matrix();
 
 				do
 				{
@@ -99,7 +98,6 @@ namespace Founder.Brabetra.Impo
 				mt.Multiply(matrixWorld);
 				matrixWorld.Dispose();
 				matrixItem.Dispose();
-				matrixTmp.Dispose();
 			}
 			else
 			{
@@ -112,13 +110,11 @@ namespace Founder.Brabetra.Impo
             float Sym_Width = Bag.GetFloat(PropName.WIDTH2);
             // Height defaults to a quarter of the length unless WIDTH is set.
             float Sym_Height = Sym_Width / 4.0f;
-			float[] BBox = new float[4];
 			if (Bag.IsContain(PropName.WIDTH))
 			{
 			    Sym_Height = Bag.GetFloat(PropName.WIDTH);
 			}
-			BBox[0] = BBox[1] = 0;
-			return new System.Drawing.RectangleF(BBox[0], BBox[1], Sym_Height, Sym_Width);
+			return new System.Drawing.RectangleF(0, 0, Sym_Height, Sym_Width);
 		}
 		
 		public override void OnDraw(IGenerateAgent g)
@@ -150,8 +146,6 @@ namespace Founder.Brabetra.Impo
 
 			// Each process ink is either fully on or off, as chosen by the flags.
 			g.SetPenCMYK(nCyan, nMagent, nYellow, nBlack);
-			float[] ArrBox = new float[4];
-			ConvertLocal.LocalRect(LocalRect, ArrBox);
 		    float width = LocalRect.Width;
 		    float height = LocalRect.Height;
 
