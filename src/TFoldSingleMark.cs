@@ -37,18 +37,7 @@ namespace Founder.Brabetra.Impo
 		/// </summary>
 		public override System.Drawing.RectangleF LocalBox()
 		{
-			float Cross_Width;
-			float[] BBox = new float[4];
-
-			Cross_Width = Bag.GetFloat(PropName.WIDTH2);
-			BBox[0] = BBox[1] = 0;
-			BBox[3] = Cross_Width;
-			var Sym_Height = Bag.GetFloat(PropName.GUIDEWIDTH);
-			
-            BBox[2] = Sym_Height;
-			RectangleF rt = new RectangleF(BBox[0], BBox[1], 
-				BBox[2] - BBox[0], BBox[3] - BBox[1]);
-			return rt;
+			return new RectangleF(0, 0, Bag.GetFloat(PropName.GUIDEWIDTH), Bag.GetFloat(PropName.WIDTH2));
 		}
 		
 		public override void OnDraw(IGenerateAgent g)
@@ -72,10 +61,10 @@ namespace Founder.Brabetra.Impo
 
             float Cross_Height = m_Box[3] - m_Box[1];
             // Half the box width puts the line at the centre.
-            float Cross_Width = (m_Box[2] - m_Box[0]) / 2;
+            float Center_X = (m_Box[2] - m_Box[0]) / 2;
 
-            PointF p1 = new PointF(Cross_Width, m_Box[1]);
-			PointF p2 = new PointF(Cross_Width, m_Box[1] + Cross_Height);
+            PointF p1 = new PointF(Center_X, m_Box[1]);
+			PointF p2 = new PointF(Center_X, m_Box[1] + Cross_Height);
 
 			g.DrawLine(p1, p2);
 		}

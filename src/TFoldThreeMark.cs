@@ -39,7 +39,6 @@ namespace Founder.Brabetra.Impo
 			float Cross_Width;
 			float Stand_Width;
 			float Stand_Pos;
-			float[] BBox = new float[4];
 
             Cross_Width = Bag.GetFloat(PropName.WIDTH2);
 
@@ -48,11 +47,7 @@ namespace Founder.Brabetra.Impo
 			// Width covers the stand width and position plus half the cross length, so the outer
 			// upright fits.
 			float tmpSym_Width = Stand_Width + Stand_Pos + Cross_Width / 2;
-			BBox[0] = BBox[1] = 0;
-			
-			RectangleF rt = new RectangleF(BBox[0], BBox[1],
-				tmpSym_Width, Cross_Width);
-			return rt;
+			return new RectangleF(0, 0, tmpSym_Width, Cross_Width);
 		}
 		
 		public override void OnDraw(IGenerateAgent g)
