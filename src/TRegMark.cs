@@ -209,7 +209,7 @@ namespace Founder.Brabetra.Impo
             float[] pfColors = new float[4];
             // A return value of 0 is treated as "no MARK_COLOR set". In that case colour 1 is
             // used, as in OnDraw, instead of the zeroed array.
-            int iGetCdr = Bag.GetColor(PropName.MARK_COLOR, pfColors);
+            int colorKind = Bag.GetColor(PropName.MARK_COLOR, pfColors);
             float c = pfColors[0];
             float m = pfColors[1];
             float y = pfColors[2];
@@ -222,7 +222,7 @@ namespace Founder.Brabetra.Impo
             }
             else
             {
-                if (iGetCdr == 0)
+                if (colorKind == (int)Color.Absence)
                 {
                     g.SetPenColor(1);
                 }
@@ -245,7 +245,7 @@ namespace Founder.Brabetra.Impo
             PointF pt0 = new PointF(width, rc[1]);
             PointF pt1 = new PointF(width, rc[1] + length);
             float[] pfColors = new float[4];
-            int iGetCdr = Bag.GetColor(PropName.MARK_COLOR, pfColors);
+            int colorKind = Bag.GetColor(PropName.MARK_COLOR, pfColors);
             float c = pfColors[0];
             float m = pfColors[1];
             float y = pfColors[2];
@@ -256,7 +256,7 @@ namespace Founder.Brabetra.Impo
             }
             else
             {
-                if (iGetCdr == 0)
+                if (colorKind == (int)Color.Absence)
                 {
                     g.SetPenColor(1);
                 }
