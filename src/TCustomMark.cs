@@ -54,8 +54,7 @@ namespace Founder.Brabetra.Impo
             //用户指定了对于一顶但尺寸的墨带标记
             if (Bag.GetBool(PropName.SingleSheet))
             {
-                float sw = Bag.GetFloat(PropName.SheetW); ;
-                b.Width = sw;
+                b.Width = Bag.GetFloat(PropName.SheetW);
             }
             return b;
         }
