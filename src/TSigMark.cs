@@ -460,7 +460,7 @@ namespace Founder.Brabetra.Impo
 			// positive style reverses this.
 			if (bBW == true)
 			{
-				if (color == 0)
+				if (color == (int)Color.Absence)
 				{
 					g.SetBrushColor(1.0f * _scale);
 				}
@@ -471,7 +471,7 @@ namespace Founder.Brabetra.Impo
 			}
 			else
 			{
-				if (color == 0)
+				if (color == (int)Color.Absence)
 				{
 					g.SetBrushColor(0.0f);
 				}
@@ -490,7 +490,7 @@ namespace Founder.Brabetra.Impo
                 g.FillCircle(clientPoint, Sig_Width / 2);
 				if (!bBW)
 				{
-					if (color == 0)
+					if (color == (int)Color.Absence)
 					{
 						g.SetPenColor(1.0f * _scale);
 					}
@@ -507,7 +507,7 @@ namespace Founder.Brabetra.Impo
 				g.FillRc(Offset, Sig_Width, Sig_Height);
 				if (!bBW)
 				{
-					if (color == 0)
+					if (color == (int)Color.Absence)
 					{
 						g.SetPenColor(1.0f * _scale);
 					}
@@ -650,7 +650,7 @@ namespace Founder.Brabetra.Impo
 
 			if (bBW)
 			{
-				if (color == 0)
+				if (color == (int)Color.Absence)
 				{
 					g.SetBrushColor(0.0f);
 				}
@@ -661,7 +661,7 @@ namespace Founder.Brabetra.Impo
 			}
 			else
 			{
-				if (color == 0)
+				if (color == (int)Color.Absence)
 				{
 					g.SetBrushColor(1.0f * _scale);
 				}
@@ -682,7 +682,7 @@ namespace Founder.Brabetra.Impo
 			}
 			else
 			{
-				if (color == 0)
+				if (color == (int)Color.Absence)
 				{
 					g.SetBrushColor(1f);
 				}
