@@ -337,7 +337,7 @@ namespace Founder.Brabetra.Impo
             // The KCMY keys go into cbDict in K, C, M, Y order, and ElementAt relies on that
             // order. If no ink is enabled, this count is 0, and the modulo by it below would
             // throw.
-            int legacyKCMYCnt = cbDict.Count;
+            int kcmyCount = cbDict.Count;
 
             // 专色预留
             this.SpotNum = 0;
@@ -371,28 +371,28 @@ namespace Founder.Brabetra.Impo
                 {
                     string kbarKey = "K";
                     // 色条 依序添加KCMY
-                    if (v < legacyKCMYCnt)
+                    if (v < kcmyCount)
                     {
-                        var opn = cbDict.ElementAt(v % legacyKCMYCnt);
+                        var opn = cbDict.ElementAt(v % kcmyCount);
                         kbarKey = opn.Key;
                     }
                     // 双排时实地与50%网点交替
                     else if (doubleRow)
                     {
-                        var t = v - legacyKCMYCnt;
+                        var t = v - kcmyCount;
                         if (t % 2 == 0)
                         {
-                            var opn = cbDict.ElementAt((t / 2) % legacyKCMYCnt);
+                            var opn = cbDict.ElementAt((t / 2) % kcmyCount);
                             kbarKey = opn.Key;
                         }
                         else
                         {
-                            kbarKey = "H" + cbDict.ElementAt((t / 2) % legacyKCMYCnt).Key;
+                            kbarKey = "H" + cbDict.ElementAt((t / 2) % kcmyCount).Key;
                         }
                     }
                     // 现在是单排色条
                     else {
-                        var opn = cbDict.ElementAt((v) % legacyKCMYCnt);
+                        var opn = cbDict.ElementAt((v) % kcmyCount);
                         kbarKey = opn.Key;
                     }
 
@@ -402,7 +402,7 @@ namespace Founder.Brabetra.Impo
 
                     var rtLocal = new RectangleF(loc.X, loc.Y, barWidth, barHeight);
 
-                    if (v < legacyKCMYCnt)
+                    if (v < kcmyCount)
                     {
                         g.SetBrushColor(0);
                         if (PropAccessExtension.GetBool(Bag, PropName.PROP_SHOWNAME))
