@@ -37,7 +37,7 @@ namespace Founder.Brabetra.Impo
             {
                 if (bIsBack)
                 {
-                    ILocalSpace pTemplate = null;
+                    ILocalSpace pOrnamentRoot = null;
                     ILocalSpace pSpace = this;
                     System.Drawing.Drawing2D.Matrix mtMirror = new System.Drawing.Drawing2D.Matrix();
                     System.Drawing.Drawing2D.Matrix mtAll = new System.Drawing.Drawing2D.Matrix();
@@ -48,10 +48,10 @@ namespace Founder.Brabetra.Impo
                         // The first ornament root met while walking outward supplies the Ornament
                         // transform. Every ornament root also gets its core matrix rotated 180°
                         // about its own box.
-                        if (pTemplate == null && pSpace.IsOrnamentRoot)
+                        if (pOrnamentRoot == null && pSpace.IsOrnamentRoot)
                         {
-                            pTemplate = pSpace;
-                            pTemplate.Ornament(mtTmp, rule);
+                            pOrnamentRoot = pSpace;
+                            pOrnamentRoot.Ornament(mtTmp, rule);
                             mtAll.Multiply(mtTmp, MatrixOrder.Append);
                         }
 
